@@ -194,7 +194,7 @@ public class CheckPoint : MonoBehaviour
                     {
                         yield return new WaitForSeconds( 0.5f );
                         oneup_anim.SetTrigger( "1UP" );
-                        oneup.transform.SetPos_X( m_MapMan.fAddWidth / 2f );
+                        CSTransform.SetPos_X( oneup.transform, m_MapMan.fAddWidth / 2f );
                         for( int ii = 0; ii < itemRoot.transform.childCount; ii++ )
                         {
                             itemRoot.transform.GetChild( ii ).GetComponent<Animator>().SetTrigger( "1UP_anim" );

@@ -66,7 +66,7 @@ public class Fade : MonoBehaviour {
 		EnabledSet(true);
 	}
 
-	public void FadeOut(Color p_ToColor, float p_fDuration, bool p_bSustain) {
+	public void FadeOut(Color p_ToColor, float p_fDuration = 0, bool p_bSustain = true) {
 		m_bFade = true;
 		// Starts from the current color, so a fade-out that interrupts another fade continues from
 		// where it was.

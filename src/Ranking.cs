@@ -188,7 +188,7 @@ public class Ranking : MonoBehaviour
 		m_bTouch = false;
 		
 		var screen = ScreenList[m_nPageNo];
-		if (screen.mode == def.eGameMode.EnemyJump)
+		if (screen.mode == def.eGameMode.EndlessJourney)
 		{
 			window_sprite.spriteName = "window_orig";
 			MyData_EJ.Draw();

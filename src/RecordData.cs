@@ -1027,8 +1027,9 @@ public class RecordData : MonoBehaviour
 			MeasureTime	_BestTime = MeasureTime.Instance();
 			if( def.isEndlessJourney == true )
 			{
-					// Takes the static instance by reference, so the baseline written at 1004 also
-					// changes s_Best_ClearTime_EJ/BP before it is saved.
+					// Takes the static instance by reference, so the baseline written below also
+					// changes s_Best_ClearTime_EJ/BP. The shorter time is saved and read back into a
+					// new record, which keeps a copy of the timer's value, never the timer itself.
 					_BestTime = s_Best_ClearTime_EJ;
 			}
 			else if( def.isBurarinpic == true )
@@ -1054,13 +1055,15 @@ public class RecordData : MonoBehaviour
 
 			if( def.isEndlessJourney == true )
 			{
-					s_Best_ClearTime_EJ = MeasureTime.ShortTime_Get( _BestTime, p_MeasureTime );
-					Time_Save( s_Best_ClearTime_EJ, eSaveList_EJ.AroundTheWorld_Fastest );
+					s_Best_ClearTime_EJ = MeasureTime.Instance();
+					Time_Save( MeasureTime.ShortTime_Get( _BestTime, p_MeasureTime ), eSaveList_EJ.AroundTheWorld_Fastest );
+					Time_Load( ref s_Best_ClearTime_EJ, eSaveList_EJ.AroundTheWorld_Fastest );
 			}
 			else if( def.isBurarinpic == true )
 			{
-					s_Best_ClearTime_BP = MeasureTime.ShortTime_Get( _BestTime, p_MeasureTime );
-					Time_Save( s_Best_ClearTime_BP, eSaveList_BP.AroundTheWorld_Fastest );
+					s_Best_ClearTime_BP = MeasureTime.Instance();
+					Time_Save( MeasureTime.ShortTime_Get( _BestTime, p_MeasureTime ), eSaveList_BP.AroundTheWorld_Fastest );
+					Time_Load( ref s_Best_ClearTime_BP, eSaveList_BP.AroundTheWorld_Fastest );
 			}
 		}
 		

@@ -84,7 +84,7 @@ public class ResourceManager : MonoBehaviour
 	/// <summary>
 	/// プレファブの呼び出しとInstantiate
 	/// </summary>
-	static public GameObject PrefabLoadAndInstantiate(string prefabName, eGroup groupNo,Vector3 pos)
+	static public GameObject PrefabLoadAndInstantiate(string prefabName, eGroup groupNo,Vector3 pos = default(Vector3))
 	{
 		GameObject prefab = PrefabLoad(prefabName,groupNo);
 		// Instantiated at the origin and then placed through localPosition, so pos reads as local

@@ -241,6 +241,10 @@ public class SoundHelper : MonoBehaviour {
 		SoundManager.instance.clips = m_Clips;
 
 		m_bInitialized = true;
+		if( def.c_bDebug ){
+			TADebug.Create();
+			TADebug.GUIDrawDelegateAppend( "Sound Test", OnGUISoundTest );
+		}
 	}
 
 	//...............................................................

@@ -163,6 +163,8 @@ public class TADebug : MonoBehaviour
 		// アプリケーションの寿命を管理するタイプのマネージャなので DontDestroy を付加しておく
 		DontDestroyOnLoad (this.gameObject);
 		s_Instance = this;
+		GUIDrawDelegateAppend( "LOG", onGuiDrawLogWindow );
+		GUIDrawDelegateAppend( "SWITCH", OnGuiDrawButtonWindow );
 
 		if(skin == null)
 		{

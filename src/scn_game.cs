@@ -119,6 +119,11 @@ private		int						a_nZoneNum = 0;
 	IEnumerator Start()
 	{
 		StartCoroutine( def.Scene_Init() );
+		if ( def.c_bDebug ) {
+			TADebug.Create();
+			TADebug.GUIDrawDelegateAppend( "Create Stage", onGuiCreateStageTest );
+			TADebug.GUIDrawDelegateAppend( "Scroll Test", onGuiDrawScrollTest );
+		}
 
 		s_bGameOver = false;
 
@@ -165,6 +170,12 @@ private		int						a_nZoneNum = 0;
 		ZoneName_Update();
 
 		yield return	0;
+	}
+
+	void OnDestroy()
+	{
+		TADebug.GUIDrawDelegateRemove( onGuiCreateStageTest );
+		TADebug.GUIDrawDelegateRemove( onGuiDrawScrollTest );
 	}
 
 	//---------------------------------------------------------------------------
@@ -682,7 +693,7 @@ private		int						a_nZoneNum = 0;
 			str		= def.Zone_GetString( m_MapMan.nZoneNum );
 			strFull	= "marker_" + str;
 
-			Transform	a_Marker	= marker_root.transform.FindChild( strFull );
+			Transform	a_MarkerNow	= marker_root.transform.FindChild( strFull );
 
 			if ( !marker_star.gameObject.activeSelf ) {
 				marker_star.gameObject.SetActive( true );
@@ -692,7 +703,7 @@ private		int						a_nZoneNum = 0;
 
 			// The star is placed at the marker's local position, so it must share the marker's
 			// parent space to line up with it.
-			marker_star.transform.localPosition		= a_Marker.transform.localPosition;
+			marker_star.transform.localPosition		= a_MarkerNow.transform.localPosition;
 		}
 	}
 

@@ -65,6 +65,7 @@ public class scn_test : SceneBase
 
 				UISpriteCreate (sprite, def.c_DepthBG, layer, "BG_Gra");
 			};
+			ResourceManager.PngTextureLoadFromStreamingAssetsAsync ("bg1", 0, funcCallback);
 
 			texture = ResourceManager.PngTextureLoadFromStreamingAssets ("bg1", null);
 			sprite = SpriteCreate (texture);

@@ -140,6 +140,10 @@ public class scn_title : SceneBase
     /// </summary>
     IEnumerator Start()
     {
+        if( def.c_bDebug ) {
+            TADebug.Create();
+            TADebug.GUIDrawDelegateAppend( "CreateZone", OnGUITest );
+        }
         AdManager.Create();
         bool a_biMobile_fail = false;
         // The callback can fire at any point during Start. The splash branch reads the flag only
@@ -325,6 +329,7 @@ public class scn_title : SceneBase
 
 	void OnDestroy() 
     {
+        TADebug.GUIDrawDelegateRemove( OnGUITest );
     }
 
     void Update()
@@ -1169,7 +1174,7 @@ public class scn_title : SceneBase
     {
         TextAsset zoneData = Resources.Load( "Texts/mapData" ) as TextAsset;
         JSONObject jsonZoneData = new JSONObject( zoneData.ToString() );
-        string rootKey = "zoneData";
+        string rootKey = def.isEndlessJourney ? "zoneData_EJ" : def.isBurarinpic ? "zoneData_BP" : "zoneData_Ranking";
 
         {
             int speed = jsonZoneData[rootKey][p_nZoneNum]["speed"].i;

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// The touch screen, read through Input: a finger on the screen is mouse button 0.
+/// </summary>
+public class TouchPad
+{
+	// 押している間
+	public static bool GetMouseButton(int p_nButton)
+	{
+		return Input.GetMouseButton(p_nButton);
+	}
+
+	// 押した瞬間
+	public static bool GetMouseButtonDown(int p_nButton)
+	{
+		return Input.GetMouseButtonDown(p_nButton);
+	}
+
+	// 離した瞬間
+	public static bool GetMouseButtonUp(int p_nButton)
+	{
+		return Input.GetMouseButtonUp(p_nButton);
+	}
+}
