@@ -297,6 +297,7 @@ private		int						a_nZoneNum = 0;
 		}
 
 		m_MapMan.barRoot			= null;
+		m_MapMan.m_Player			= null;
 		m_MapMan.m_ZoneList			= null;
 		m_MapMan.bRetry				= true;
 		s_nRetryCount ++;
