@@ -12,9 +12,9 @@ public class SendScore : MonoBehaviour
 	// constant / static
 	//===================================================
 	private const string GAME_ID = "untei_ra";//ranking game id
-	private const string URL_BASE					= "https://www.ranking-server.example/wePr2gut/";	//基本パス
-	private const string URL_GetUserID				= "https://www.ranking-server.example/wePr2gut/getuserid.php";		//ユーザーIDを取得
-	private const string URL_SENDRANKING			= "https://www.ranking-server.example/wePr2gut/sendranking.php?";	// ランキング取得/送信処理
+	private static string URL_BASE					{ get{ return Environment.GetEnvironmentVariable("RANKING_SERVER_URL") ?? "https://www.ranking-server.example/wePr2gut/"; } }	//基本パス
+	private static string URL_GetUserID				{ get{ return URL_BASE + "getuserid.php"; } }		//ユーザーIDを取得
+	private static string URL_SENDRANKING			{ get{ return URL_BASE + "sendranking.php?"; } }	// ランキング取得/送信処理
 
 	public const string OK						= "OK";		//OK
 	public const string NG						= "NG";		//NG

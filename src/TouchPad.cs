@@ -11,15 +11,4 @@ public class TouchPad
 		return Input.GetMouseButton(p_nButton);
 	}
 
-	// 押した瞬間
-	public static bool GetMouseButtonDown(int p_nButton)
-	{
-		return Input.GetMouseButtonDown(p_nButton);
-	}
-
-	// 離した瞬間
-	public static bool GetMouseButtonUp(int p_nButton)
-	{
-		return Input.GetMouseButtonUp(p_nButton);
-	}
 }

@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using Xunit;
+
+/// <summary>The ranking server stand-in on a free loopback port, for the time of one test class.</summary>
+public sealed class RankingServer : IDisposable
+{
+	readonly Process m_Process;
+	public readonly string Url;
+
+	public RankingServer()
+	{
+		var a_Listener = new TcpListener(IPAddress.Loopback, 0);
+		a_Listener.Start();
+		int a_nPort = ((IPEndPoint)a_Listener.LocalEndpoint).Port;
+		a_Listener.Stop();
+		var a_Info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "RankingServer.dll")}\" {a_nPort}") { RedirectStandardOutput = true };
+		m_Process = Process.Start(a_Info);
+		while (!m_Process.StandardOutput.ReadLine().Contains("listening")) { }
+		System.Threading.Tasks.Task.Run(() => m_Process.StandardOutput.ReadToEnd());
+		Url = $"http://127.0.0.1:{a_nPort}/wePr2gut/";
+	}
+
+	/// <summary>Another player's score, sent as the game sends it.</summary>
+	public void Send(string p_Name, int p_nScore)
+	{
+		using (var a_Http = new HttpClient())
+		{
+			string a_Reply = a_Http.GetStringAsync(Url + "getuserid.php").Result;
+			string a_Uid = a_Reply.Substring(a_Reply.IndexOf("\"uid\":\"") + 7, 32);
+			a_Http.GetStringAsync($"{Url}sendranking.php?gid=untei_ra&uid={a_Uid}&sc={p_nScore}&name={p_Name}").Wait();
+		}
+	}
+
+	public void Dispose() { m_Process.Kill(); m_Process.WaitForExit(); }
+}
+
+/// <summary>T7 (and G7): the ranking fetched, listed and sent through SendScore and Ranking as the game joins them.</summary>
+public class RankingTests : IClassFixture<RankingServer>
+{
+	readonly RankingServer m_Server;
+
+	public RankingTests(RankingServer p_Server) { m_Server = p_Server; }
+
+	[Fact]
+	public void TitleRankingListsTheServersRowsSendsTheNameAndCoolsDown()
+	{
+		m_Server.Send("Zed", 5000);
+		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; show screen_EJ/RankingData(Clone); tap btn_nameedit; type Dave; wait 1; tap btn_send; wait 3; show wnd_ranking(Clone)/MyData_EJ; tap btn_send; tap btn_upload; wait 30; tap btn_send",
+			null, ("RANKING_SERVER_URL", m_Server.Url));
+		Assert.Contains("name  UILabel.text=\"Zed\"\n  score  UILabel.text=\"5000\"", a_Out.Replace("\r", ""));
+		Assert.Contains("MyData_EJ\n  rank  UILabel.text=\"2\"\n  name  UILabel.text=\"Dave\"", a_Out.Replace("\r", ""));
+		Assert.Contains("tap btn_send: no enabled collider", a_Out);
+		Assert.Contains("tap btn_upload: no enabled collider", a_Out);
+		Assert.EndsWith("> tap btn_send\n", a_Out.Replace("\r", ""));
+	}
+
+	[Fact]
+	public void AFailedSendOpensTheErrorWindow()
+	{
+		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap btn_send; wait 3; show uiRoot/wnd_error(Clone)",
+			null, ("RANKING_SERVER_URL", "http://127.0.0.1:9/wePr2gut/"));
+		Assert.DoesNotContain("no such active object", a_Out);
+	}
+}
