@@ -48,7 +48,7 @@ public class LoadTextureAsync : MonoBehaviour {
 
             Destroy (gameObject);
         } else {
-            string filePath = Path.Combine (Application.streamingAssetsPath, fileName);
+            string filePath = Path.Combine (Application.streamingAssetsPath, fileName + ".png");
             if (!filePath.Contains ("://")) {
                 filePath = "file://" + filePath;				
             }
