@@ -1097,8 +1097,9 @@ public class Player : MonoBehaviour
 				m_CatchBar_Back = BackBar_Get( m_CatchBar_Front );
 			}
 			int a_nBack = m_CatchBar_Front.nNumber_All - m_CatchBar_Back.nNumber_All;
-			m_MapMan.nBarCount_Zone	-= a_nBack;
-			m_MapMan.nBarCount_All	-= a_nBack;
+			// 開始位置より後ろへは数えない
+			m_MapMan.nBarCount_Zone	= Mathf.Max( 0, m_MapMan.nBarCount_Zone - a_nBack );
+			m_MapMan.nBarCount_All	= Mathf.Max( 0, m_MapMan.nBarCount_All - a_nBack );
 
 			yield return StartCoroutine( Animation_Exec( a_Motion ) );
 			m_CatchBar_Front = m_CatchBar_Back;

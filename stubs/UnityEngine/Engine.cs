@@ -140,7 +140,8 @@ namespace UnityEngine
 				object v = hasArg ? arg : null;
 				if (v != null && !ps[0].ParameterType.IsInstanceOfType(v))
 				{
-					try { v = Convert.ChangeType(v, ps[0].ParameterType); }
+					// An animation event may name an enum value, as Unity's clip editor offers.
+					try { v = ps[0].ParameterType.IsEnum ? (v is string ? Enum.Parse(ps[0].ParameterType, (string)v) : Enum.ToObject(ps[0].ParameterType, v)) : Convert.ChangeType(v, ps[0].ParameterType); }
 					catch (Exception) { Debug.LogError("Failed to call function " + name + " of class " + c.GetType().Name + ": wrong argument type"); return true; }
 				}
 				if (v == null && ps[0].ParameterType.IsValueType) v = Activator.CreateInstance(ps[0].ParameterType);
