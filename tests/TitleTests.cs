@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 /// <summary>The title jobs (T1-T9 but T7) played through the host, the scene layout and the title prefabs.</summary>
@@ -69,6 +71,25 @@ public class TitleTests
 	public void HmButtonOpensTheStorePage()
 	{
 		Assert.Contains("Application.OpenURL: https://", Host.Play("wait 4; tap btn_hm; wait 1.5"));
+	}
+
+	[Fact]
+	public void HmButtonOpensThePrivacyPolicyInsteadForSmartPass()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PREFS", Path.GetTempFileName());
+		def.c_bAUSmartPass = true;
+		try
+		{
+			EngineHost.Reset();
+			EngineHost.LoadScene("scn_title");
+			foreach (string a_Line in new[] { "wait 4", "tap btn_hm", "wait 1.5" }) EngineHost.Command(a_Line);
+			Assert.True(GameObject.Find("wnd_privacypolicy(Clone)") != null);
+		}
+		finally
+		{
+			def.c_bAUSmartPass = false;
+			EngineHost.Reset();
+		}
 	}
 
 	[Fact]
