@@ -1030,7 +1030,8 @@ public class Player : MonoBehaviour
 
 	/// <summary>
 	/// Returns the bar the skip count lands on, wrapped by the zone's bar count. Example: bar 8 in
-	/// a 10-bar zone with a skip of 3 gives bar 1. Null if no child has that number.
+	/// a 10-bar zone with a skip of 3 gives bar 1. A bar of the zone before with that number may
+	/// still be in barRoot, so only the held bar and those after it count. Null if none has it.
 	/// </summary>
 	public BarData CatchBar_Search()
 	{
@@ -1039,7 +1040,7 @@ public class Player : MonoBehaviour
 		for (int i = 0; i < a_nChildCount; i++)
 		{
 			BarData bar = m_MapMan.barRoot.transform.GetChild(i).GetComponent<BarData>();
-			if (bar.nNumber_Zone == retBarNumber)
+			if (bar.nNumber_Zone == retBarNumber && bar.nNumber_All >= m_CatchBar_Front.nNumber_All)
 			{
 				return bar;
 			}

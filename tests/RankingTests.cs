@@ -60,6 +60,18 @@ public class RankingTests : IClassFixture<RankingServer>
 	}
 
 	[Fact]
+	public void TheResultsRankingFetchesTheRowsSendsTheScoreAndGoesBack()
+	{
+		// an Endless Journey run leaves the ranking score at its first 100, level with the title test's
+		string a_Out = GameTests.Play(GameTests.Script("endless") + "tap btn_ranking\nwait 3\nshow wnd_ranking(Clone)/MyData_EJ\ntap btn_send\nwait 3\n"
+			+ "show wnd_ranking(Clone)/MyData_EJ\nshow wnd_ranking(Clone)/screen_EJ\ntap infobar_ranking/root/btn_back\nwait 1.5\nshow wnd_result(Clone)/evaluate", ("RANKING_SERVER_URL", m_Server.Url));
+		Assert.Contains("AudioSource.Play: bgm_ranking (loop)\n> show wnd_ranking(Clone)/MyData_EJ\nMyData_EJ\n  rank  UILabel.text=\"-\"\n  name  UILabel.text=\"J.D.\"\n  score  UILabel.text=\"100\"", a_Out);
+		Assert.Matches("> tap btn_send\n> wait 3\n> show wnd_ranking\\(Clone\\)/MyData_EJ\nMyData_EJ\n  rank  UILabel.text=\"[1-9]\"", a_Out);
+		Assert.Matches("RankingData\\(Clone\\)\n    rank  UILabel.text=\"[1-9]\"\n    name  UILabel.text=\"J.D.\"\n    score  UILabel.text=\"100\"", a_Out);
+		Assert.Contains("AudioSource.Play: bgm_result (loop)\n> show wnd_result(Clone)/evaluate\nevaluate  UILabel.text=\"Beginner Hanger\"", a_Out);
+	}
+
+	[Fact]
 	public void AFailedSendOpensTheErrorWindow()
 	{
 		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap btn_send; wait 3; show uiRoot/wnd_error(Clone)",
