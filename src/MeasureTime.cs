@@ -139,6 +139,8 @@ public class MeasureTime : MonoBehaviour {
 	public static MeasureTime Instance(){
 		GameObject go = new GameObject();
 		MeasureTime Time = go.AddComponent<MeasureTime>();
+		// A plain value holder: no Start (Init) or Update of its own.
+		Time.enabled = false;
 		Destroy(go);
 		return Time;
 	}

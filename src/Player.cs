@@ -1280,6 +1280,8 @@ public class Player : MonoBehaviour
 	/// </summary>
 	public void Result_Exec()
 	{
+		// 記録更新前のベストと比べる (the flag is cleared at each continue)
+		bool a_bNewRecord = m_MapMan.nMile > RecordData.LongDistance_Get();
 		Record_Update();
 
 		scn_game a_Scn = GameObject.FindGameObjectWithTag(scn_game.s_Tag).GetComponent<scn_game>();
@@ -1294,7 +1296,7 @@ public class Player : MonoBehaviour
 		a_Scn.btn_hm.SetActive( true );
 		a_Scn.btn_trpy.SetActive( true );
 		a_Scn.btn_help.SetActive( true );
-		a_Scn.sgn_uspn.SetActive( m_bNewRecord );
+		a_Scn.sgn_uspn.SetActive( a_bNewRecord );
 		// scn_game.Continue leaves the scene's input off, so the result buttons turn it on.
 		a_Scn.bTouch = true;
 

@@ -1261,18 +1261,11 @@ public class RecordData : MonoBehaviour
 		public static void MissCatchBar_Total_Load()
 		{
 			string _KeyWord = string.Empty;
-			// Only the current mode's counter is refreshed. The other mode's static keeps whatever
-			// it held before.
-			if( def.isEndlessJourney == true )
-			{
-					_KeyWord = Key_Get( eSaveList_EJ.MissCatchBar_Total );
-					s_nMissCatchBar_Total_EJ = PlayerPrefs.GetInt( _KeyWord );
-			}
-			else if( def.isBurarinpic == true )
-			{
-					_KeyWord = Key_Get( eSaveList_BP.Miss_Gap );
-					s_nMissCatchBar_Total_BP = PlayerPrefs.GetInt( _KeyWord );
-			}
+			_KeyWord = Key_Get( eSaveList_EJ.MissCatchBar_Total );
+			s_nMissCatchBar_Total_EJ = PlayerPrefs.GetInt( _KeyWord );
+
+			_KeyWord = Key_Get( eSaveList_BP.Miss_Gap );
+			s_nMissCatchBar_Total_BP = PlayerPrefs.GetInt( _KeyWord );
 		}
 		
 		/// <summary>

@@ -173,6 +173,14 @@ public class GameTests
 	}
 
 	[Fact]
+	public void TheNewTagShowsForADistanceBeatenInAnEarlierLifeThoughTheLastCatchesNoBar()
+	{
+		string a_Out = Play(Script("endless", "life 1") + "frames 165\nhold 1.5\nwait 12\nshow uiRoot/sgn_uspn");
+		Assert.Contains("AudioSource.Play: jgl_gameover_b", a_Out);
+		Assert.EndsWith("> show uiRoot/sgn_uspn\nsgn_uspn\n", a_Out);
+	}
+
+	[Fact]
 	public void TheResultsRecordsAndHelpWindowsGoBackToTheResult()
 	{
 		string a_Out = Play(Script("endless") + "tap btn_trpy\nwait 1.5\nshow wnd_record(Clone)/scrollView_EJ/longplaytime_best_Second_EJ\nshow wnd_result(Clone)\n"
@@ -189,7 +197,8 @@ public class GameTests
 		string a_Out = Play(Script("endless") + "tap btn_backtitle\nwait 3\ntap btn_trophy\nwait 1.5\nshow wnd_record(Clone)/scrollView_EJ");
 		foreach (string l in new[] { "longdistance_best_num_EJ\n    n2  UISprite.spriteName=num_m03\n    n3  UISprite.spriteName=num_m01", "playcount_label_EJ  UILabel.text=\"1\"",
 			"oneskip_average_label_EJ  UILabel.text=\"20\"", "twoskip_average_label_EJ  UILabel.text=\"80\"", "catchbar_total_label_EJ  UILabel.text=\"20\"",
-			"misscatchbar_total_label_EJ  UILabel.text=\"3\"", "itemget_total_label  UILabel.text=\"7\"", "hitman_total_label  UILabel.text=\"3\"" })
+			"misscatchbar_total_label_EJ  UILabel.text=\"3\"", "itemget_total_label  UILabel.text=\"7\"", "hitman_total_label  UILabel.text=\"3\"",
+			"longplaytime_best_Second_EJ\n    n0  UISprite.spriteName=num_t02\n    n1  UISprite.spriteName=num_t05" })
 			Assert.Contains(l, a_Out);
 	}
 

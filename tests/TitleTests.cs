@@ -53,10 +53,12 @@ public class TitleTests
 	public void RecordsShowStoredStatisticsAndSwitchPage()
 	{
 		string a_Prefs = Path.GetTempFileName();
-		File.WriteAllText(a_Prefs, "PlayCount_EJ\tint\t3\n");
-		string a_Out = Host.Play("wait 4; tap btn_trophy; wait 1.5; show wnd_record(Clone)/sgn_icon; tap btn_page; show wnd_record(Clone)/sgn_icon", a_Prefs);
+		File.WriteAllText(a_Prefs, "PlayCount_EJ\tint\t3\nMiss_Gap_BP\tint\t12\n");
+		string a_Out = Host.Play("wait 4; tap btn_trophy; wait 1.5; show wnd_record(Clone)/sgn_icon; tap btn_page; show wnd_record(Clone)/sgn_icon; show scrollView_BP/misscatchbar_total_label_BP", a_Prefs);
 		Assert.Contains("sgn_icon  UISprite.spriteName=endressicon", a_Out);
 		Assert.Contains("sgn_icon  UISprite.spriteName=braicon", a_Out);
+		// the other mode's missed catches are loaded too
+		Assert.Contains("misscatchbar_total_label_BP  UILabel.text=\"12\"", a_Out);
 	}
 
 	[Fact]
