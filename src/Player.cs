@@ -318,6 +318,11 @@ public class Player : MonoBehaviour
 
 		// 移動
 		BarData a_Bar = CatchBar_Search();
+		// まだ作られていないバーには届かない: 戻った振りと同じく掴み直す
+		if (a_Bar == null){
+			m_nSkipCount	= 0;
+			a_Bar			= m_CatchBar_Front;
+		}
 		m_CatchBar_Back		= m_CatchBar_Front;
 		m_CatchBar_Front	= a_Bar;
 		m_nMoveHand++;
@@ -1098,8 +1103,8 @@ public class Player : MonoBehaviour
 				m_CatchBar_Back = BackBar_Get( m_CatchBar_Front );
 			}
 			int a_nBack = m_CatchBar_Front.nNumber_All - m_CatchBar_Back.nNumber_All;
-			// 開始位置より後ろへは数えない
-			m_MapMan.nBarCount_Zone	= Mathf.Max( 0, m_MapMan.nBarCount_Zone - a_nBack );
+			m_MapMan.nBarCount_Zone	-= a_nBack;
+			// 距離は開始位置より後ろへは数えない
 			m_MapMan.nBarCount_All	= Mathf.Max( 0, m_MapMan.nBarCount_All - a_nBack );
 
 			yield return StartCoroutine( Animation_Exec( a_Motion ) );

@@ -285,6 +285,8 @@ public class mapManager : MonoBehaviour
 
         // 評価用スコアを初期化
         Evaluate.s_nEvaluate_Score = 0;
+        // チェックポイントで表示済みのアイテム数を初期化
+        CheckPoint.s_nShowFinishedCount = 0;
     }
 
     public void BarRoot_Create()

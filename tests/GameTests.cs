@@ -73,6 +73,15 @@ public class GameTests
 	}
 
 	[Fact]
+	public void SwingingAheadOfTheBuiltBarsKeepsTheGripAndRunsOnToTheCheckpoints()
+	{
+		string a_Out = Play("wait 4; tap btn_start; wait 1.5; tap btn_mode_endless; wait 3; tap btn_loading; frames 133; hold 0.45"
+			+ string.Concat(Enumerable.Repeat("; frames 13; hold 0.6", 34)) + "; wait 3");
+		Assert.DoesNotContain("Exception", a_Out);
+		Assert.Equal(2, Count(a_Out, "AudioSource.Play: jgl_clear"));
+	}
+
+	[Fact]
 	public void AMissContinuesInTheZoneReachedAndTheLastOneOpensTheResult()
 	{
 		string a_Out = Play(Script("endless", null, "life 1 => show uiRoot/life; show uiRoot/zonename") + "show uiRoot/life\nprefs");
@@ -261,6 +270,7 @@ public class GameSceneTests : IDisposable
 		Player before = map.m_Player;
 		before.nLife = 1;
 		map.nBarCount_All = 7;
+		CheckPoint.s_nShowFinishedCount = 9;	// item cards shown at the last run's checkpoints
 		Assert.True(scn_game.timeMeasure.nSecond >= 1);
 
 		scn.StartCoroutine(scn.Retry());
@@ -273,7 +283,7 @@ public class GameSceneTests : IDisposable
 		Assert.True(mapManager.s_bReady);
 		Assert.Same(scn, GameObject.FindGameObjectWithTag(scn_game.s_Tag).GetComponent<scn_game>());
 		Assert.NotSame(before, map.m_Player);
-		Assert.Equal(new[] { 0, 0, 1, 3 }, new[] { map.nZoneNum, map.nBarCount_All, mapManager.s_nRound, map.m_Player.nLife });
+		Assert.Equal(new[] { 0, 0, 1, 3, 0 }, new[] { map.nZoneNum, map.nBarCount_All, mapManager.s_nRound, map.m_Player.nLife, CheckPoint.s_nShowFinishedCount });
 		Assert.Equal(def.c_nStartBarNum - 1, map.m_Player.catchBar_Front.nNumber_Zone);
 		Assert.Equal(new[] { 0, 0 }, new[] { scn_game.timeMeasure.nMinute, scn_game.timeMeasure.nSecond });
 	}
@@ -308,6 +318,16 @@ public class GameSceneTests : IDisposable
 		Assert.False(scn_game.s_bInterstitialShow);
 		Assert.False(AdManager.instance.googleAdsManager.interstitial.IsLoaded());
 		Assert.True(mapManager.s_bReady);
+	}
+
+	[Fact]
+	public void AWalkerPushesTheZoneCountBackPastItsFirstBarButNotTheDistancePastTheStart()
+	{
+		mapManager map = Play("endless");
+		Player player = map.m_Player;
+		player.StartCoroutine(player.Man_HitCheck(player.catchBar_Front.nNumber_Zone));
+		// back one bar from the start bar: the zone's checkpoint is a bar further away, the distance stays 0
+		Assert.Equal(new[] { -1, 0 }, new[] { map.nBarCount_Zone, map.nBarCount_All });
 	}
 
 	[Fact]
