@@ -1037,7 +1037,7 @@ private		int						a_nZoneNum = 0;
 		wnd_Ranking.SetActive(false);
 		wnd_Result.SetActive(true);
 
-		if ( def.isEndlessJourney ) {
+		if ( def.isEndlessJourney || def.isRanking ) {
 			SoundHelper.instance.BgmPlay( SoundHelper.eNo.bgm_result );
 		} else if ( def.isBurarinpic ) {
 			SoundHelper.instance.BgmPlay( SoundHelper.eNo.bgm_result_b );

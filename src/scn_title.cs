@@ -1089,10 +1089,10 @@ public class scn_title : SceneBase
 
     public void SendButtonDidPush()
     {
-        // This assumes RankingDidPush has already set m_SendButton. That only happens when a score
-        // could be sent at the time the ranking window opened.
-        Destroy(m_SendButton.GetComponent<iTween>());
-        m_SendButton.transform.localScale = Vector3.one;
+        if ( ( m_SendButton != null ) && m_SendButton.GetComponent<iTween>() ) {
+            Destroy(m_SendButton.GetComponent<iTween>());
+            m_SendButton.transform.localScale = Vector3.one;
+        }
 
         StartCoroutine( Send_Exec() );
     }

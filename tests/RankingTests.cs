@@ -72,10 +72,22 @@ public class RankingTests : IClassFixture<RankingServer>
 	}
 
 	[Fact]
-	public void AFailedSendOpensTheErrorWindow()
+	public void RankingModesResultRankingBringsItsMusicBackAndTheTitleSendsAfterTheCooldown()
 	{
-		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap btn_send; wait 3; show uiRoot/wnd_error(Clone)",
+		// the result's send starts the cooldown; the title's window opens during it, so its send button is not set up
+		string a_Out = GameTests.Play(GameTests.Script("ranking") + "tap btn_ranking\nwait 3\ntap btn_send\nwait 3\ntap infobar_ranking/root/btn_back\nwait 1.5\n"
+			+ "tap btn_backtitle\nwait 3\ntap btn_ranking\nwait 33\ntap btn_send\nwait 3\nshow wnd_ranking(Clone)/MyData_EJ", ("RANKING_SERVER_URL", m_Server.Url));
+		Assert.Contains("> wait 1.5\nAudioSource.Play: bgm_result (loop)\n> tap btn_backtitle", a_Out);
+		Assert.DoesNotContain("Exception", a_Out);
+		Assert.Matches("MyData_EJ\n  rank  UILabel.text=\"[1-9]\"", a_Out);
+	}
+
+	[Fact]
+	public void AFailedSendOpensAnErrorWindowThatGoesAwayByItself()
+	{
+		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap btn_send; wait 1; show uiRoot/wnd_error(Clone); wait 33; tap btn_send; wait 1; show uiRoot/wnd_error(Clone); wait 3; show uiRoot",
 			null, ("RANKING_SERVER_URL", "http://127.0.0.1:9/wePr2gut/"));
-		Assert.DoesNotContain("no such active object", a_Out);
+		Assert.Equal(3, a_Out.Replace("\r", "").Split("\nwnd_error(Clone)\n").Length);
+		Assert.DoesNotContain("wnd_error", a_Out.Substring(a_Out.LastIndexOf("> show uiRoot\n")));
 	}
 }
