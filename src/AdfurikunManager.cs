@@ -107,6 +107,13 @@ public class AdfurikunManager : MonoBehaviour {
 		string err	= (string)vars[2];
 
 		switch(p){
+		case AdfurikunMovieInterstitialUtility.ADF_MovieStatus.NotPrepared:
+			if (null != notPreparedCallback)
+			{
+				notPreparedCallback();
+				Debug.Log("広告　準備失敗");
+			}
+			break;
 		case AdfurikunMovieInterstitialUtility.ADF_MovieStatus.StartPlaying:
 			// Every callback is optional, and the log line appears only when one is registered.
 			if (null != startPlayingCallback)

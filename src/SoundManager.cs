@@ -189,9 +189,14 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	public void SePlay(int p_No,int p_nTrackNo,int p_Priority,float p_Pitch,bool p_bMultiplex,bool p_bLoop = false)
 	{
-		// SeTrackGet returns null when every track is more important, and track.clip then fails.
 		// An unknown p_No throws KeyNotFoundException.
 		AudioSource track = SeTrackGet(p_nTrackNo,p_Priority,p_bMultiplex,m_Clips[p_No]);
+
+		//どのトラックも使用中で優先度が高いときは鳴らさない
+		if(track == null)
+		{
+			return;
+		}
 
 		track.clip = m_Clips[p_No];
 

@@ -95,6 +95,9 @@ public class PartsTests : IDisposable
 		Assert.Equal(new[] { "bgm_title", "se_ok", "se_go", "jgl_clear" }, t.Select(x => x.clip.name));
 		s.SePlay(SoundHelper.eNo.se_go, 1f, true);
 		Assert.Equal(new[] { "se_go", "se_go", "jgl_clear" }, t.Skip(1).Select(x => x.clip.name));
+		// a sound less important than every busy track loses its turn
+		SoundManager.instance.SePlay((int)SoundHelper.eNo.se_ok, 1, 10, 1f);
+		Assert.Equal(new[] { "se_go", "se_go", "jgl_clear" }, t.Skip(1).Select(x => x.clip.name));
 
 		s.BgmStop(0.5f);
 		Frames(15);
@@ -382,10 +385,11 @@ public class PartsTests : IDisposable
 		FieldInfo viewed = Static(typeof(iMobileManager), "c_bViewed");
 		viewed.SetValue(null, false);
 		AdManager ad = AdManager.Create();
-		bool spotFailed = false, closed = false, bannerFailed = false, interFailed = false;
+		bool spotFailed = false, closed = false, bannerFailed = false, interFailed = false, notPrepared = false;
 		ad.iMobileManager.spotDidFailCallback += () => spotFailed = true;
+		ad.adfurikunManager.notPreparedCallback += () => notPrepared = true;
 		Frames(2);
-		Assert.True(spotFailed);
+		Assert.True(spotFailed && notPrepared);
 		// A failed spot counts as seen: the next Show goes on at once.
 		ad.iMobileManager.Show(() => closed = true);
 		Assert.True(closed);

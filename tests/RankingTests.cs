@@ -60,6 +60,15 @@ public class RankingTests : IClassFixture<RankingServer>
 	}
 
 	[Fact]
+	public void ATypedNameIsCutToSixLettersInTheProfileAndTheRankingSend()
+	{
+		string a_Out = Host.Play("wait 4; tap btn_edit; wait 1.5; tap btn_name; type Alexander; wait 1; show username_label; tap infobar_profile/root/btn_back; wait 1.5; "
+			+ "tap btn_ranking; wait 3; tap btn_nameedit; type Alexander; wait 1; tap btn_send; wait 3; show wnd_ranking(Clone)/MyData_EJ", null, ("RANKING_SERVER_URL", m_Server.Url));
+		Assert.Contains("username_label  UILabel.text=\"Alexan\"", a_Out);
+		Assert.Matches("MyData_EJ\n  rank  UILabel.text=\"[1-9]\"\n  name  UILabel.text=\"Alexan\"", a_Out.Replace("\r", ""));
+	}
+
+	[Fact]
 	public void TheResultsRankingFetchesTheRowsSendsTheScoreAndGoesBack()
 	{
 		// an Endless Journey run leaves the ranking score at its first 100, level with the title test's

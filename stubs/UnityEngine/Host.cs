@@ -75,7 +75,8 @@ namespace UnityEngine
 				case "type":
 					TouchScreenKeyboard k = TouchScreenKeyboard.s_Open;
 					if (k == null || k.done) Engine.Print("host: no on-screen keyboard is open");
-					else { k.text = arg; k.done = true; k.active = false; TouchScreenKeyboard.s_Open = null; }
+					// the typed text stands for a frame with the keyboard open, as a player's typing would
+					else { k.text = arg; Frames(1); k.done = true; k.active = false; TouchScreenKeyboard.s_Open = null; }
 					Frames(1);
 					break;
 				case "gui": GUI.Click(arg); Frames(1); break;
