@@ -49,7 +49,8 @@ namespace UnityEngine
 		internal override void Tick(float dt)
 		{
 			// the layout's "default" clip is the default state, entered when nothing has played yet
-			if (m_Playing == null && FindClip("default") != null) Play(FindClip("default"));
+			Clip d;
+			if (m_Playing == null && (d = FindClip("default")) != null) Play(d);
 			if (m_Playing == null || m_Next >= m_Playing.times.Length) return;
 			m_Time += dt * speed;
 			Clip c = m_Playing;
