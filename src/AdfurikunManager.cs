@@ -87,8 +87,7 @@ public class AdfurikunManager : MonoBehaviour {
 			// When no ad is prepared, p_Del is not registered, nothing plays and no callback ever
 			// fires.
 			if(null != p_Del){
-				// Handlers accumulate: this code never removes any, so each one runs again on
-				// every later close.
+				// Each handler is for this ad alone; the close drops them once they have run.
 				adCloseCallback += p_Del;
 			}
 			util.playMovieInterstitial();
@@ -146,6 +145,7 @@ public class AdfurikunManager : MonoBehaviour {
 		case AdfurikunMovieInterstitialUtility.ADF_MovieStatus.adClose:
 			if( null != adCloseCallback ){
 				adCloseCallback();
+				adCloseCallback = null;
 				Debug.Log("広告が閉じられた");
 			}
 			// Portrait is restored and autorotation disabled on every close, even with no handler

@@ -92,9 +92,7 @@ public class AutoScreenSize : MonoBehaviour
     public static Vector3 ScreenToWorld(Vector3 screenPos)
     {
         float w, h;
-        // This is integer division, so the aspect is truncated. Any screen narrower than twice its
-        // height gives 0 or 1 and takes the first branch.
-        float aspect = (Screen.width / Screen.height);
+        float aspect = ((float)Screen.width / Screen.height);
         if (aspect < 1.5f)
         {
             // 横長

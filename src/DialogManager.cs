@@ -367,8 +367,7 @@ public class DialogManager : MonoBehaviour
 
     public void Close()
     {
-        // Closing only works from Opened. A press during the open animation still reports its
-        // button but does not close the dialog.
+        // Closing only works from Opened; the buttons take no press before that.
         if( m_Status == eStatus.Opened )
         {
 			// 黒塗りのオフリオフ
@@ -581,11 +580,13 @@ public class DialogManager : MonoBehaviour
 
     /// <summary>
     /// These names appear to be NGUI message targets, since nothing here calls them. Each reports
-    /// its button, then closes.
+    /// its button, then closes; a press while the dialog opens or closes is ignored.
     /// </summary>
     private void onOKButtonDidPush()
     {
         Debug.Log( "onOKButtonDidPush" );
+
+        if( m_Status != eStatus.Opened ) return;
 
         SendStatus( eStatus.OKDidPush );
 
@@ -597,6 +598,8 @@ public class DialogManager : MonoBehaviour
     {
         Debug.Log( "onCancelButtonDidPush" );
 
+        if( m_Status != eStatus.Opened ) return;
+
         SendStatus( eStatus.CancelDidPush );
 
         Close();
@@ -606,6 +609,8 @@ public class DialogManager : MonoBehaviour
     private void onOtherButtonDidPush()
     {
         Debug.Log( "onOtherButtonDidPush" );
+
+        if( m_Status != eStatus.Opened ) return;
 
         SendStatus( eStatus.OtherDidPush );
 

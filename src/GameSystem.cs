@@ -144,7 +144,8 @@ public class GameSystem : def {
 						}
 						m_bAdditiveSceneLoading = false;
 
-						if (m_SceneAdditiveQue.Count == 0) {
+						// A main load still running clears the flag itself when it ends.
+						if (m_SceneAdditiveQue.Count == 0 && !m_bMainSceneLoading) {
 							m_bLoading = false;
 							Debug.Log("onCompleted All");
 						}

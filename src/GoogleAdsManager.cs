@@ -43,7 +43,11 @@ public class GoogleAdsManager : MonoBehaviour
     public void RequestBanner()
     {
         // Every call builds a new BannerView and a new bannerDel, so callbacks attached to the
-        // previous bannerDel stop firing.
+        // previous bannerDel stop firing. The previous banner is destroyed first.
+        if (banner != null)
+        {
+            banner.Destroy();
+        }
         banner = new BannerView(AdsInfo_CurrentDevice.bannerID, AdSize.SmartBanner, AdPosition.Bottom);
 
         bannerDel = new AdDelegate();
@@ -69,6 +73,10 @@ public class GoogleAdsManager : MonoBehaviour
         if (def.c_bAUSmartPass)
         {
             return;
+        }
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
         }
         interstitial = new InterstitialAd(AdsInfo_CurrentDevice.interstitialID);
 
@@ -153,9 +161,16 @@ public class GoogleAdsManager : MonoBehaviour
 
         interstitialDel.closedCallback += p_Del;
 
-        // Polls once per frame until the ad reports loaded.
+        // Polls once per frame until the ad reports loaded. A failed load ends the wait; the
+        // caller hears of it through failedToLoadCallback.
+        bool a_bFailed = false;
+        interstitialDel.failedToLoadCallback += () => { a_bFailed = true; };
         while (!interstitial.IsLoaded())
         {
+            if (a_bFailed)
+            {
+                yield break;
+            }
             yield return (0);
         }
 

@@ -17,7 +17,7 @@ public class MaterialColorSet : MonoBehaviour {
 			Destroy (gameObject);
 			return;
 		}
-		var mat = mr.material;
+		var mat = mr.sharedMaterial;
 		if (mat == null) {
 			Destroy (gameObject);
 			return;

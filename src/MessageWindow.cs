@@ -490,7 +490,7 @@ public class MessageWindow : MonoBehaviour
 						} else if( l_Next == ')' ) {
 							stAttr	attr = new stAttr();
 							attr.index	= l_String.Length;
-							attr.cmd	= eCmd.WhiteIn;
+							attr.cmd	= eCmd.WhiteOut;
 							attr.data	= null;
 							l_Info.attrArray.Add( attr );
 							i_nChar++;
@@ -702,6 +702,7 @@ public class MessageWindow : MonoBehaviour
 												while( m_bTouched == false ) {
 													yield return( 0 );
 												}
+												m_bTouched = false;
 												a_bPageSkipping = false;
 												m_PageIcon.enabled = false;
 												break;

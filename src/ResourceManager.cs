@@ -104,10 +104,11 @@ public class ResourceManager : MonoBehaviour
 		if ( groupHash.ContainsKey( prefabName ) )
 		{
 			GameObject  prefab = (GameObject)groupHash[prefabName];
-			// The cache entry is dropped after the asset is destroyed and unloaded; a later
-			// PrefabLoad of this name reloads from Resources.
+			// The cache entry is dropped after the asset is destroyed; a later PrefabLoad of this
+			// name reloads from Resources. A prefab is unloaded as an unused asset, since
+			// UnloadAsset takes no GameObject.
 			GameObject.DestroyImmediate(prefab);
-			Resources.UnloadAsset(prefab);
+			Resources.UnloadUnusedAssets();
 			groupHash.Remove(prefabName);
 		}
 	}
@@ -122,10 +123,17 @@ public class ResourceManager : MonoBehaviour
 			if ( groupHash.ContainsValue(prefab) )
 			{
 				GameObject.DestroyImmediate(prefab);
-				Resources.UnloadAsset(prefab);
-				// The table is keyed by name, so Remove(prefab) here matches no key and the entry
-				// stays in the table.
-				groupHash.Remove(prefab);
+				Resources.UnloadUnusedAssets();
+				// The table is keyed by name, so the entry is removed under the name that holds
+				// the prefab.
+				foreach(DictionaryEntry a_Entry in groupHash)
+				{
+					if ( a_Entry.Value == (object)prefab )
+					{
+						groupHash.Remove(a_Entry.Key);
+						break;
+					}
+				}
 				break;
 			}
 		}
@@ -144,10 +152,11 @@ public class ResourceManager : MonoBehaviour
 		{
 			groupHash.Remove(prefab);
 			GameObject.DestroyImmediate(prefab);
-			Resources.UnloadAsset(prefab);
 		}
-		// Dropping the group means the next access creates a fresh empty table for it.
+		// Dropping the group means the next access creates a fresh empty table for it; its
+		// prefabs are then unloaded as unused assets.
 		s_ResourceGroup.Remove(groupNo);
+		Resources.UnloadUnusedAssets();
 	}
 
 
@@ -208,7 +217,9 @@ public class ResourceManager : MonoBehaviour
 			System.Threading.Thread.Sleep(1);//スピンロックする。
 		}
 
-		return db.texture;
+		Texture2D texture = db.texture;
+		db.Dispose();
+		return texture;
 	}
 
 	/// <summary>

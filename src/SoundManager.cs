@@ -19,6 +19,8 @@ public class SoundManager : MonoBehaviour
 	/// A single volume is used for every track; nothing shown changes it after start.
 	/// </summary>
 	float m_Volume = c_DefaultVolume;
+	// BgmStop のフェード。BgmPlay で止める
+	Coroutine m_BgmFade;
 
 	static public SoundManager instance
 	{
@@ -69,6 +71,13 @@ public class SoundManager : MonoBehaviour
 		// アプリケーションの寿命を管理するタイプのマネージャなので DontDestroy を付加しておく
 		DontDestroyOnLoad (this.gameObject);
 		s_Instance = this;
+
+		// The tracks are made here, so a sound can play or stop in the same frame as Create.
+		m_Tracks = new AudioSource[c_TrackNum];
+		for(int i = 0;i < c_TrackNum;i++)
+		{
+			m_Tracks[i] = gameObject.AddComponent<AudioSource>();	
+		}
 	}
 
 	/// <summary>
@@ -76,13 +85,6 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		// The tracks exist only after Start, so playing sound in the same frame as Create finds
-		// m_Tracks null.
-		m_Tracks = new AudioSource[c_TrackNum];
-		for(int i = 0;i < c_TrackNum;i++)
-		{
-			m_Tracks[i] = gameObject.AddComponent<AudioSource>();	
-		}
 	}
 
 	/// <summary>
@@ -241,6 +243,12 @@ public class SoundManager : MonoBehaviour
 	{
 		AudioSource track = BgmTrackGet();
 
+		// A fade-out still running from BgmStop is cancelled, so it cannot lower or stop this music.
+		if(m_BgmFade != null)
+		{
+			StopCoroutine(m_BgmFade);
+		}
+
 		// The same clip is not restarted, so asking for the BGM that is already playing keeps it
 		// going without a seam.
 		if(track.clip != m_Clips[p_No])
@@ -275,8 +283,9 @@ public class SoundManager : MonoBehaviour
 			{
 				track.Stop();
 			}else{
-				// The fade runs toward 0 on track 0 and stops the track when it finishes.
-				StartCoroutine(Fade_Exec(0,p_FadeTime,0,true));
+				// The fade runs toward 0 on track 0 and stops the track when it finishes, unless
+				// BgmPlay cancels it first.
+				m_BgmFade = StartCoroutine(Fade_Exec(0,p_FadeTime,0,true));
 			}
 		}
 	}

@@ -264,6 +264,7 @@ public class def : defSystem
 			*/
 			string result = PlayerPrefs.HasKey(keyUserID) ? PlayerPrefs.GetString(keyUserID) : "0";
 			if( string.IsNullOrEmpty(result) ) {
+				result = "0";
 				PlayerPrefs.SetString(keyUserID, result);
 				PlayerPrefs.Save();
 			}
@@ -524,6 +525,7 @@ public class def : defSystem
 		{
 			// エラー
 			Destroy( p_Obj );
+			yield break;
 		}
 
 		float a_fValue = 1.0f;

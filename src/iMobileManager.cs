@@ -56,7 +56,8 @@ public class iMobileManager : MonoBehaviour
     public void Show(spotDidCloseDelegate p_Del)
     {
         // The flag is set right after the show call, before any close event. Any later call runs
-        // p_Del at once, so the caller always continues.
+        // p_Del at once, and a spot that fails to show runs it on failure, so the caller always
+        // continues.
         if (c_bViewed == false)
         {
             spotDidCloseCallback += p_Del;
@@ -124,6 +125,12 @@ public class iMobileManager : MonoBehaviour
             // A failure counts as viewed only when a fail callback is set.
             c_bViewed = true;
             spotDidFailCallback();
+        }
+        // A spot that failed after Show never closes, so the caller waiting on it goes on here.
+        if (spotDidCloseCallback != null)
+        {
+            spotDidCloseCallback();
+            spotDidCloseCallback = null;
         }
 	}
 }

@@ -28,14 +28,17 @@ public class localize : MonoBehaviour {
 	void Update () {
 		if( texture != null ) {
 
-			// The sprite position is always applied; bOffset_Texture is not read here.
 			if( def.isJapanese ) {
 				texture.spriteName = textureName_j;
-				texture.transform.localPosition = textureOffset_j;
+				if( bOffset_Texture == true ) {
+					texture.transform.localPosition = textureOffset_j;
+				}
 			}
 			else if( def.isEnglish ) {
 				texture.spriteName = textureName_e;
-				texture.transform.localPosition = textureOffset_e;
+				if( bOffset_Texture == true ) {
+					texture.transform.localPosition = textureOffset_e;
+				}
 			}
 			// Resizes the sprite to its new image's pixel size, and runs even when neither
 			// language flag is set.

@@ -77,6 +77,8 @@ public class PartsTests : IDisposable
 	[Fact]
 	public void SoundKeepsOneBgmAndSharesTheEffectTracks()
 	{
+		// the tracks are there in the frame the manager is made
+		SoundManager.Create().StopAll();
 		PlayerPrefs.SetString("Volume", "0");
 		SoundInit();
 		Assert.Equal(0f, AudioListener.volume);
@@ -105,6 +107,12 @@ public class PartsTests : IDisposable
 		Assert.True(t[0].isPlaying);
 		Frames(16);
 		Assert.False(t[0].isPlaying);
+		// music started during a fade-out is not faded or stopped by it
+		s.BgmStop(0.5f);
+		Frames(10);
+		s.BgmPlay(SoundHelper.eNo.bgm_select);
+		Frames(30);
+		Assert.True(t[0].isPlaying && t[0].volume == 1f);
 	}
 
 	// C2 commentary
@@ -171,7 +179,10 @@ public class PartsTests : IDisposable
 		Assert.Equal(new[] { 20, 5 }, new[] { d.GetComponent<UIPanel>().depth, d.gameObject.layer });
 		Assert.Equal("Quit?", d.transform.Find("Scroll/TitleLabel").GetComponent<UILabel>().text);
 		d.Open();
+		Command("tap OKButton");
 		Frames(40);
+		Command("tap CancelButton");
+		Frames(10);
 		Command("tap CancelButton");
 		Frames(40);
 		Assert.Equal(new[] { DialogManager.eStatus.Opening, DialogManager.eStatus.Opened, DialogManager.eStatus.CancelDidPush,
@@ -183,6 +194,13 @@ public class PartsTests : IDisposable
 		Assert.Equal(0f, a.transform.Find("Scroll/OKButton").localPosition.x);
 		Assert.False(a.transform.Find("Scroll/CancelButton").gameObject.activeSelf);
 		Assert.False(a.transform.Find("Scroll/TitleLabel").GetComponent<UILabel>().enabled);
+
+		// A cached prefab released by object or by name loads anew.
+		GameObject prefab = ResourceManager.PrefabLoad("Prefabs/DialogManager", ResourceManager.eGroup.GUI);
+		ResourceManager.PrefabDelete(prefab);
+		Assert.True(prefab == null && ResourceManager.PrefabLoad("Prefabs/DialogManager", ResourceManager.eGroup.GUI) != null);
+		ResourceManager.PrefabDelete("Prefabs/DialogManager", ResourceManager.eGroup.GUI);
+		Assert.True(ResourceManager.PrefabLoad("Prefabs/DialogManager", ResourceManager.eGroup.GUI) != null);
 	}
 
 	// C5 message window
@@ -215,6 +233,13 @@ public class PartsTests : IDisposable
 		Command("tap DummyButton");
 		Frames(1);
 		Assert.True(finished);
+
+		// the tap that ends a wait for a touch does not also skip the rest of the line
+		w.MessageSet("Mika", "Hi#there friend");
+		Frames(10);
+		Command("tap DummyButton");
+		Frames(3);
+		Assert.InRange(msg.text.Length, 3, 6);
 	}
 
 	// C6 scene stack
@@ -385,7 +410,8 @@ public class PartsTests : IDisposable
 		FieldInfo viewed = Static(typeof(iMobileManager), "c_bViewed");
 		viewed.SetValue(null, false);
 		AdManager ad = AdManager.Create();
-		bool spotFailed = false, closed = false, bannerFailed = false, interFailed = false, notPrepared = false;
+		bool spotFailed = false, closed = false, interFailed = false, notPrepared = false, waited = false;
+		int bannerFailed = 0;
 		ad.iMobileManager.spotDidFailCallback += () => spotFailed = true;
 		ad.adfurikunManager.notPreparedCallback += () => notPrepared = true;
 		Frames(2);
@@ -393,12 +419,21 @@ public class PartsTests : IDisposable
 		// A failed spot counts as seen: the next Show goes on at once.
 		ad.iMobileManager.Show(() => closed = true);
 		Assert.True(closed);
-		ad.googleAdsManager.ShowBanner();
-		ad.googleAdsManager.bannerDel.failedToLoadCallback += () => bannerFailed = true;
-		ad.googleAdsManager.ShowInterstitial(() => { });
-		ad.googleAdsManager.interstitialDel.failedToLoadCallback += () => interFailed = true;
+		// A first Show whose spot fails still lets its caller go on.
+		viewed.SetValue(null, false);
+		closed = false;
+		ad.iMobileManager.Show(() => closed = true);
 		Frames(2);
-		Assert.True(bannerFailed && interFailed);
+		Assert.True(closed);
+		// a banner asked for again replaces the one before; a failed interstitial ends its wait
+		ad.googleAdsManager.ShowBanner();
+		ad.googleAdsManager.ShowBanner();
+		ad.googleAdsManager.bannerDel.failedToLoadCallback += () => bannerFailed++;
+		IEnumerator Show() { yield return ad.googleAdsManager.StartCoroutine(ad.googleAdsManager.ShowInterstitial_Exec(() => { })); waited = true; }
+		ad.googleAdsManager.StartCoroutine(Show());
+		ad.googleAdsManager.interstitialDel.failedToLoadCallback += () => interFailed = true;
+		Frames(3);
+		Assert.True(bannerFailed == 1 && interFailed && waited);
 		Assert.False(ad.adfurikunManager.isPreparedMovieInterstitial);
 		viewed.SetValue(null, false);
 	}
@@ -513,7 +548,7 @@ public class PartsTests : IDisposable
 		mc.m_Active_BP_List = new List<GameObject> { bp };
 		mc.m_Active_Ranking_List = new List<GameObject>();
 		def.c_nGameMode = (int)def.eGameMode.Burarinpic;
-		Frames(1);
+		Frames(2);
 		Assert.Equal(-1f, flip.transform.localScale.x);
 		Assert.Equal(330f, turn.transform.eulerAngles.z, 1);
 		Assert.Equal(new[] { false, true, true }, new[] { ej.activeSelf, bp.activeSelf, mc.sprite.gameObject.activeSelf });
@@ -521,6 +556,7 @@ public class PartsTests : IDisposable
 		def.c_nGameMode = (int)def.eGameMode.EndlessJourney;
 		Frames(1);
 		Assert.Equal(1f, flip.transform.localScale.x);
+		Assert.Equal(30f, turn.transform.eulerAngles.z, 1);
 		Assert.Equal(new[] { true, false, false }, new[] { ej.activeSelf, bp.activeSelf, mc.sprite.gameObject.activeSelf });
 	}
 

@@ -44,14 +44,19 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> AdLoaded, AdOpened, AdClosing, AdClosed, AdLeftApplication;
 		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
 
+		bool m_bDestroyed;
+
 		public BannerView(string adUnitId, AdSize size, AdPosition position) { }
 
 		public void LoadAd(AdRequest request)
 		{
-			AdLater.Run(() => { if (AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs()); });
+			AdLater.Run(() => { if (!m_bDestroyed && AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs()); });
 		}
 
 		public void Show() { }
+
+		// A destroyed banner raises no more events.
+		public void Destroy() { m_bDestroyed = true; }
 	}
 
 	public class InterstitialAd
@@ -59,16 +64,21 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> AdLoaded, AdOpened, AdClosing, AdClosed, AdLeftApplication;
 		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
 
+		bool m_bDestroyed;
+
 		public InterstitialAd(string adUnitId) { }
 
 		public void LoadAd(AdRequest request)
 		{
-			AdLater.Run(() => { if (AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs()); });
+			AdLater.Run(() => { if (!m_bDestroyed && AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs()); });
 		}
 
 		public bool IsLoaded() { return false; }
 
 		public void Show() { }
+
+		// A destroyed interstitial raises no more events.
+		public void Destroy() { m_bDestroyed = true; }
 	}
 #pragma warning restore 67
 }

@@ -139,6 +139,7 @@ namespace UnityEngine
 		[SerializeField] internal bool m_Enabled = true;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Material material = new Material();
+		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public string sortingLayerName = "Default";
 		public int sortingOrder;
 		internal MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
