@@ -150,8 +150,7 @@ public class Bg : MonoBehaviour {
 	}
 
 	void TextureInit(int p_nStageNo){
-		// Started by name so it runs as a coroutine; StageChange calls this again without stopping
-		// an earlier run.
+		// Started by name so StageChange can stop an earlier run before it calls this again.
 		StartCoroutine("TextureInit_Exec" ,p_nStageNo);
 	}
 
@@ -384,7 +383,7 @@ public class Bg : MonoBehaviour {
 		for( int layerNo=0; layerNo < uiSprites.GetLength(0); layerNo++ ){
 			if(uiSprites[layerNo]==null){continue;}
 			for( int imgNo=0; imgNo<uiSprites[layerNo].GetLength(0); imgNo++ ){
-				Destroy(uiSprites[layerNo][imgNo]);
+				Destroy(uiSprites[layerNo][imgNo].gameObject);
 				uiSprites[layerNo][imgNo] = null;
 			}
 			uiSprites[layerNo] = null;
@@ -472,9 +471,9 @@ public class Bg : MonoBehaviour {
 	
 	public void ScrollUpdate(float deltaTime){
 		
-		// Slerp with 0.1 eases toward the target by about a tenth per frame. The step ignores
-		// deltaTime, so the speed depends on frame rate.
-		Vector3 movePos = Vector3.Slerp( pos, targetPos,0.1f );
+		// Lerp with 0.1 eases toward the target by a tenth per frame. The step ignores deltaTime,
+		// so the speed depends on frame rate.
+		Vector3 movePos = Vector3.Lerp( pos, targetPos,0.1f );
 		Vector3 delta = movePos - pos;
 		
 		// Caps each frame's step at c_ScrollDeltaLimit units, e.g. a 30 unit gap with limit 10
@@ -619,6 +618,7 @@ public class Bg : MonoBehaviour {
 		// Cleared first so Update stops touching sprites while they are being destroyed and
 		// reloaded.
 		m_bInitialized = false;
+		StopCoroutine("TextureInit_Exec");
 		SpriteRelease();
 		TextureRelease();
 		// Lets the engine reclaim the destroyed textures before the new stage's images load.

@@ -281,10 +281,12 @@ public class Commentary : MonoBehaviour
         }
         yield return 0;
 
-        // After these failure lines, commentary stays silent until Resume.
-        if( s_nCondition == (int)eCondition_EJ.HitMan
+        // After these failure lines, commentary stays silent until Resume. They are Endless Journey
+        // conditions, so Burarinpic's lines of the same numbers do not stop it.
+        if( ( def.isEndlessJourney || def.isRanking )
+         && ( s_nCondition == (int)eCondition_EJ.HitMan
          || s_nCondition == (int)eCondition_EJ.MissCatchBar
-         || s_nCondition == (int)eCondition_EJ.OffScroll )
+         || s_nCondition == (int)eCondition_EJ.OffScroll ) )
         {
             s_bStop = true;
         }
@@ -424,6 +426,9 @@ public class Commentary : MonoBehaviour
     {
         if( s_bStop )
         {
+            // The line is cut short, so after Resume the next line can start.
+            s_bCommentary = false;
+            s_bMoving = false;
             return true;
         }
 

@@ -21,12 +21,13 @@ public class Debug_mapdata : MonoBehaviour
     {
         if( m_mapMan == null )
         {
-            if( GameObject.Find( "mapManager" ).GetComponent<mapManager>() != null )
+            if( GameObject.Find( "mapManager" ) != null )
             {
                 m_mapMan = GameObject.Find( "mapManager" ).GetComponent<mapManager>();
             }
+            // Nothing to show until a mapManager is found.
+            if( m_mapMan == null ) return;
         }
-        // Runs every frame even when no mapManager was found.
         zoneData a_Zone = m_mapMan.GetZoneData( m_mapMan.nZoneNum );
 
         if( a_Zone != null)

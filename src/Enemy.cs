@@ -532,8 +532,8 @@ public class Enemy : MonoBehaviour
             {
                 m_bAnimWait = true;
                 // A zero jump with no early back-swing makes the enemy hold until its body X
-                // returns to the start X. It then snaps to the start X and re-grips the same bar.
-                // A new simulated press during that hold abandons this run.
+                // returns to the start X. Each frame's run checks once, and the one that finds it
+                // back snaps to the start X and re-grips the same bar.
                 if (m_nSkipCount == 0 && !m_bBeginOneSkip)
                 {
                     // ここで待つ
@@ -546,7 +546,7 @@ public class Enemy : MonoBehaviour
                             {
                                 yield break;
                             }
-                            yield return 0;
+                            yield break;
                         }
                         else{
                             a_bWait = false;
@@ -799,6 +799,7 @@ public class Enemy : MonoBehaviour
                 // Without a bar three ahead there is nothing to reach for, so the press does not
                 // animate.
                 if (m_FrontBar_Target == null){
+                    Destroy(a_Dummy);
                     yield break;
                 }
 

@@ -624,6 +624,7 @@ public class Player : MonoBehaviour
 				// Without a bar three ahead there is nothing to reach for, so the press does not
 				// animate.
 				if (m_FrontBar_Target == null){
+					Destroy(a_Dummy);
 					yield break;
 				}
 

@@ -702,9 +702,7 @@ public class mapManager : MonoBehaviour
             int    nManNum             = Json_IsNull(obj[key][a_nLoadZoneNum]["manNum"])   ? 0 : obj[key][a_nLoadZoneNum]["manNum"].i;      // 一輪車転倒数
             int    nHoleNum            = obj[key][a_nLoadZoneNum]["holeNum"].i;             // 一輪車穴あけ数
             int    nItemNum            = obj[key][a_nLoadZoneNum]["itemNum"].i;             // アイテム出現数
-            // This checks "manNum" for null but reads "speed", so speed is 0 whenever manNum is
-            // absent.
-            int    nScrollSpeed        = Json_IsNull(obj[key][a_nLoadZoneNum]["manNum"])   ? 0 : obj[key][a_nLoadZoneNum]["speed"].i;       // スクロールスピード
+            int    nScrollSpeed        = Json_IsNull(obj[key][a_nLoadZoneNum]["speed"])    ? 0 : obj[key][a_nLoadZoneNum]["speed"].i;       // スクロールスピード
             bool   bConnectedHole      = obj[key][a_nLoadZoneNum]["connectedHole"].b;       // 一輪車穴あけ連続数可能か
 
             //デバッグ用
@@ -1303,7 +1301,8 @@ public class mapManager : MonoBehaviour
             }
             else
             {
-                // This speed minus 120 is negative here, so this branch slows the scroll.
+                // This speed minus 120 is negative, the way the screen scrolls (c_fOneScrollSpeed
+                // is -1), so the scroll is raised to the target of 120.
                 float fScrollMove = (m_ZoneList[ m_nZoneNum ].fScrollSpeed - 120f );
                 PosMove.x += fScrollMove * Time.deltaTime;
             }

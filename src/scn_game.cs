@@ -1195,6 +1195,8 @@ private		int						a_nZoneNum = 0;
 		// per mode.
 		SoundHelper.instance.BgmPlay( SoundHelper.eNo.bgm_ranking );
 
+		// Input comes back here, before the upload, which holds it until it ends.
+		m_bTouch	=	true;
 		UpLoadButtonDidPush();
 
 		// 送信できるなら送信ボタンを目立たせる
@@ -1204,8 +1206,6 @@ private		int						a_nZoneNum = 0;
 
 			iTween.ScaleTo( m_SendButton, iTween.Hash( "x", 1.2f, "y", 1.2f, "time", 0.8f, "loopType", "pingPong", "easetype", iTween.EaseType.linear ) );
 		}
-
-		m_bTouch	=	true;
 	}
 
 	//---------------------------------------------------------------------------

@@ -604,9 +604,10 @@ public class scn_title : SceneBase
         SoundHelper.instance.BgmPlay(SoundHelper.eNo.bgm_ranking);
 
         // Opening the ranking window always starts an upload, even though no button was pressed.
+        // Input comes back before it, and the upload holds it until it ends.
+        m_bTouch = true;
         UpLoadButtonDidPush();
 
-        m_bTouch = true;
         yield return 0;
     }
 

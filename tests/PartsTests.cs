@@ -141,6 +141,22 @@ public class PartsTests : IDisposable
 		// After a miss line the commentary stays silent until Resume.
 		Frames(300);
 		Assert.True(c.s_bStop && !c.s_bCommentary);
+
+		// A line cut short by Stop lets the next one play after Resume.
+		c.Resume();
+		c.Commentary_Show((int)Commentary.eCondition_EJ.ItemGet, 1, "Pear");
+		Frames(5);
+		c.Stop();
+		Frames(5);
+		c.Resume();
+		c.Commentary_Show((int)Commentary.eCondition_EJ.ItemGet, 1, "Plum");
+		Frames(120);
+		Assert.Contains("Plum", c.Commentary_Label.text);
+		// Burarinpic's zone-pass line of a miss line's number does not silence it.
+		def.c_nGameMode = (int)def.eGameMode.Burarinpic;
+		c.Commentary_Show((int)Commentary.eCondition_BP.Pass_Hawai, 2);
+		Frames(420);
+		Assert.False(c.s_bStop);
 	}
 
 	// C3 localisation

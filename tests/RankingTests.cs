@@ -92,6 +92,19 @@ public class RankingTests : IClassFixture<RankingServer>
 	}
 
 	[Fact]
+	public void InputWaitsForTheUploadTheRankingWindowStarts()
+	{
+		// a server that takes the request and does not answer keeps the upload running
+		var a_Silent = new TcpListener(IPAddress.Loopback, 0);
+		a_Silent.Start();
+		a_Silent.BeginAcceptTcpClient(null, null);
+		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap infobar_ranking/root/btn_back", null,
+			("RANKING_SERVER_URL", $"http://127.0.0.1:{((IPEndPoint)a_Silent.LocalEndpoint).Port}/wePr2gut/"));
+		a_Silent.Stop();
+		Assert.EndsWith("> tap infobar_ranking/root/btn_back\n", a_Out.Replace("\r", ""));
+	}
+
+	[Fact]
 	public void AFailedSendOpensAnErrorWindowThatGoesAwayByItself()
 	{
 		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap btn_send; wait 1; show uiRoot/wnd_error(Clone); wait 33; tap btn_send; wait 1; show uiRoot/wnd_error(Clone); wait 3; show uiRoot",
