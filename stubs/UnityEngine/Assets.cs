@@ -104,8 +104,6 @@ namespace UnityEngine
 			if (o != null) s_Cache[path + "|" + type.Name] = o;
 			return o;
 		}
-		// As in Unity, only a single asset can be unloaded, not a GameObject or a component.
-		public static void UnloadAsset(Object o) { if (o is GameObject || o is Component) throw new ArgumentException("UnloadAsset takes a single asset, not a GameObject or a component"); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
 	}
 
