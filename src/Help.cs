@@ -13,8 +13,7 @@ public class Help : MonoBehaviour {
 	public UISprite wnd_help;
 
 	/// <summary>
-	/// Race mode opens on the fourth page and ranking mode on the sixth sprite, though ranking
-	/// keeps page index 0, so the next press shows page 2.
+	/// Race mode opens on the fourth page and ranking mode on the sixth.
 	/// </summary>
 	void Start () {
 		if(def.isEndlessJourney){
@@ -24,7 +23,7 @@ public class Help : MonoBehaviour {
 			int number = m_nPageNo + 1;
 			wnd_help.spriteName = string.Format("window_help{0}", number);
 		}else if(def.isRanking){
-			m_nPageNo = 0;
+			m_nPageNo = 5;
 			wnd_help.spriteName = string.Format("window_help{0}", 6);
 		}
 		

@@ -59,8 +59,8 @@ public class MeasureTime : MonoBehaviour {
 			return;
 		}
 		
-		// Keeps only the fraction of the current second; the remainder is dropped when it rolls
-		// over, so a long frame loses time.
+		// Keeps only the fraction of the current second; what passes a whole second is carried
+		// into the next one.
 		m_dTime += Time.deltaTime;
 
 		if( m_dTime > 0){
@@ -71,7 +71,7 @@ public class MeasureTime : MonoBehaviour {
 			if(m_dTime >= 1.0){
 				m_nSecond ++;
 				m_nMilliSecond = 0;
-				m_dTime = 0;
+				m_dTime -= 1.0;
 			}
 
 			if(m_nSecond >= 60){
@@ -85,8 +85,12 @@ public class MeasureTime : MonoBehaviour {
 			}
 		}
 		
-		// Stops at 59:59.99 regardless of the hour.
-		if(m_nMinute == 59 && m_nSecond == 59 && m_nMilliSecond == 99){
+		// Stops at 59:59.99; a frame that steps past it into the next hour is held there too.
+		if(m_nHour > 0 || m_nMinute == 59 && m_nSecond == 59 && m_nMilliSecond == 99){
+			m_nHour = 0;
+			m_nMinute = 59;
+			m_nSecond = 59;
+			m_nMilliSecond = 99;
 			m_bStop = true;
 		}
 	}
@@ -112,11 +116,8 @@ public class MeasureTime : MonoBehaviour {
 		return second;
 	}
 
-	/// <summary>
-	/// Constructs the component with new, so it is not attached to any GameObject.
-	/// </summary>
 	public static MeasureTime SecondToTime(int p_nSecond){
-		MeasureTime Time = new MeasureTime();
+		MeasureTime Time = Instance();
 		if(p_nSecond >= 3600){
 			Time.nHour = p_nSecond / 3600;
 			p_nSecond -= Time.nHour * 3600;

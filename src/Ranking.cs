@@ -260,10 +260,9 @@ public class Ranking : MonoBehaviour
 			}
 			yield return 0;
 		}
-		// An empty result, including a cancelled keyboard, leaves the name unchanged and reopens
-		// input.
-		if (!string.IsNullOrEmpty(keyboard.text))
-			name = keyboard.text.Substring(0, keyboard.text.Length);
+		// An empty result, or a cancelled keyboard, leaves the name unchanged and reopens input.
+		if (!keyboard.wasCanceled && !string.IsNullOrEmpty(keyboard.text))
+			name = keyboard.text.Substring(0, Mathf.Min(keyboard.text.Length, 6));
 		else
 		{
 			m_bTouch = true;

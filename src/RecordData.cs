@@ -340,10 +340,7 @@ public class RecordData : MonoBehaviour
 	}	
 	public static string Key_Get( eSaveList_Ranking p_SaveList_Ranking )
 	{
-			// Indexes m_KeyArray_BP, not m_KeyArray_Ranking, so eSaveList_Ranking.Best_Distance
-			// (0) yields the BP key at index 0, "LongPlayTime_BP". The ranking best distance
-			// therefore shares its key with the BP longest play time.
-			return m_KeyArray_BP[ (int)p_SaveList_Ranking ];
+			return m_KeyArray_Ranking[ (int)p_SaveList_Ranking ];
 	}		
 	// レコードウィンドウ生成
 	public static RecordData Create( GameObject p_Parent )

@@ -62,8 +62,6 @@ public class SendScore : MonoBehaviour
 		}
 		set
 		{
-			if(s_Instance == null)
-				Create();
 			s_Instance = value;
 		}
 	}
@@ -101,16 +99,15 @@ public class SendScore : MonoBehaviour
 		{
 			bool a_bSuccess = true;
 
-			// The failure flag is set only when a result callback was given, so with a null
-			// callback a failed id fetch goes on to send anyway.
+			// A failed id fetch ends the send, and is reported when a result callback was given.
 			yield return StartCoroutine(UserID_Get(() =>{
-				if(p_ResultCallback != null)
-					a_bSuccess = false;
+				a_bSuccess = false;
 			}));
 
 			if(!a_bSuccess)
 			{
-				p_ResultCallback.Invoke(false);
+				if(p_ResultCallback != null)
+					p_ResultCallback.Invoke(false);
 				yield break;
 			}
 		}
@@ -129,8 +126,8 @@ public class SendScore : MonoBehaviour
 		//送信リスポンス
 		if(p_ResultCallback != null)
 		{
-			// Success when error is empty, or is the literal text "Null".
-			bool a_bSuccess = (a_WWW.error == "Null" || string.IsNullOrEmpty(a_WWW.error)) ? true : false;
+			// Success when the request ended in time and error is empty, or is the literal text "Null".
+			bool a_bSuccess = (a_WWW != null && (a_WWW.error == "Null" || string.IsNullOrEmpty(a_WWW.error))) ? true : false;
 			p_ResultCallback.Invoke(a_bSuccess);
 		}
 	}
@@ -146,10 +143,11 @@ public class SendScore : MonoBehaviour
 			return inStr;
 		}
 
-		string outStr = string.Empty;
-		string[] temp = inStr.Split(AHEAD.ToCharArray());
+		// The text before the first escape, and after each escape's four hex digits, is plain.
+		string[] temp = inStr.Split(new string[] { AHEAD }, StringSplitOptions.None);
+		string outStr = temp[0];
 
-		for(int i = 0; i < temp.Length; i++)
+		for(int i = 1; i < temp.Length; i++)
 		{
 			if (temp[i].Length < 1)
 			{
@@ -159,9 +157,9 @@ public class SendScore : MonoBehaviour
 			int charCode = 0;
 			try
 			{
-				charCode = int.Parse(temp[i], System.Globalization.NumberStyles.HexNumber);
+				charCode = int.Parse(temp[i].Substring(0, 4), System.Globalization.NumberStyles.HexNumber);
 				string s = System.Convert.ToChar(charCode).ToString();
-				outStr += s;
+				outStr += s + temp[i].Substring(4);
 			}
 			catch (System.Exception)
 			{
@@ -212,7 +210,7 @@ public class SendScore : MonoBehaviour
 		WWW a_WWW = null;
 		yield return StartCoroutine(WWWPost(a_URL, (WWW p_WWW)=>{ a_WWW = p_WWW; }));
 
-		if(a_WWW.error != "Null" && !string.IsNullOrEmpty(a_WWW.error))
+		if(a_WWW == null || a_WWW.error != "Null" && !string.IsNullOrEmpty(a_WWW.error))
 		{
 			if(p_CompletedCallback != null)
 				p_CompletedCallback.Invoke(false, null);
@@ -240,7 +238,7 @@ public class SendScore : MonoBehaviour
 		WWW a_WWW = null;
 		yield return StartCoroutine(WWWPost(a_URL, (WWW p_WWW)=>{ a_WWW = p_WWW; }));
 
-		if(a_WWW.error != "Null" && !string.IsNullOrEmpty(a_WWW.error))
+		if(a_WWW == null || a_WWW.error != "Null" && !string.IsNullOrEmpty(a_WWW.error))
 		{
 			p_FailedCallback.Invoke();
 			yield break;
@@ -282,6 +280,13 @@ public class SendScore : MonoBehaviour
 		{
 			a_fTime += Time.deltaTime;
 			yield return 0;
+		}
+
+		// A request that has not ended in time is stopped and handed on as null.
+		if(!a_WWW.isDone)
+		{
+			a_WWW.Dispose();
+			a_WWW = null;
 		}
 
 		// One more frame before the callback.

@@ -285,8 +285,6 @@ public class UserProfile : MonoBehaviour
 		m_bTouch = false;
 
 		TouchScreenKeyboard keyboard = TouchScreenKeyboard.Open(username_label.text,(TouchScreenKeyboardType)a_nType);
-		
-		a_nType++;
 
 		while (!keyboard.done) 
 		{
@@ -302,12 +300,12 @@ public class UserProfile : MonoBehaviour
 			yield return 0;
 		}
 
-		if(!string.IsNullOrEmpty(keyboard.text))
+		if(!keyboard.wasCanceled && !string.IsNullOrEmpty(keyboard.text))
 		{
-			username_label.text = keyboard.text.Substring(0,keyboard.text.Length);
+			username_label.text = keyboard.text.Substring(0,Mathf.Min(keyboard.text.Length, NAME_INPUT_MAX));
 		}else{
-			// Empty input keeps the old name and returns early, skipping the save and the title
-			// label update.
+			// Empty or cancelled input keeps the old name and returns early, skipping the save and
+			// the title label update.
 			username_label.text = s_UserName;
 			m_bTouch = true;
 			yield break;
@@ -344,10 +342,10 @@ public class UserProfile : MonoBehaviour
 		
 		if(!string.IsNullOrEmpty(keyboard.text))
 		{
-			hometown_label.text = keyboard.text.Substring(0,keyboard.text.Length);
+			hometown_label.text = keyboard.text.Substring(0,Mathf.Min(keyboard.text.Length, NAME_INPUT_MAX));
 		}else{
-			// Only s_HomeTown is reset here; the label keeps empty text, which HomeTown_Update
-			// then ignores, so the saved value stays.
+			// Empty input resets the hometown to the default, which the label shows and
+			// HomeTown_Update saves.
 			if( def.isJapanese )
 			{
 				s_HomeTown = "日本";
@@ -356,6 +354,7 @@ public class UserProfile : MonoBehaviour
 			{
 				s_HomeTown = "Unknown";
 			}
+			hometown_label.text = s_HomeTown;
 		}
 		
 		HomeTown_Update(hometown_label.text);
@@ -462,9 +461,9 @@ public class UserProfile : MonoBehaviour
 
 		if(!string.IsNullOrEmpty(keyboard.text))
 		{
-			darling_label.text = keyboard.text.Substring(0,keyboard.text.Length);
+			darling_label.text = keyboard.text.Substring(0,Mathf.Min(keyboard.text.Length, NAME_INPUT_MAX));
 		}else{
-			// Same as the hometown case: the label stays empty, so nothing is saved.
+			// Same as the hometown case: the default is shown and saved.
 			if( def.isJapanese )
 			{
 				s_Darling = "お母さん";
@@ -473,6 +472,7 @@ public class UserProfile : MonoBehaviour
 			{
 				s_Darling = "Mother";
 			}
+			darling_label.text = s_Darling;
 
 		}
 		Darling_Update(darling_label.text);
@@ -500,7 +500,7 @@ public class UserProfile : MonoBehaviour
 		
 		if(!string.IsNullOrEmpty(keyboard.text))
 		{
-			rival_label.text = keyboard.text.Substring(0,keyboard.text.Length);
+			rival_label.text = keyboard.text.Substring(0,Mathf.Min(keyboard.text.Length, NAME_INPUT_MAX));
 		}else{
 			if( def.isJapanese )
 			{
@@ -510,6 +510,7 @@ public class UserProfile : MonoBehaviour
 			{
 				s_Rival = "Father";
 			}
+			rival_label.text = s_Rival;
 
 		}
 		Rival_Update(rival_label.text);

@@ -1151,6 +1151,7 @@ public class scn_title : SceneBase
     /// The play count goes up here, before the load, on every scene change.
     /// </summary>
     private IEnumerator SceneChange_Game() {
+        m_bTouch = false;
         fadeScreen.FadeOut( def.c_LoadingColor, 0.2f, true );
 
         SoundHelper.instance.BgmStop(0.1f);
@@ -1208,10 +1209,12 @@ public class scn_title : SceneBase
         GUILayout.Label( "ゾーン" );
         s_DebugZone = GUILayout.TextField( s_DebugZone, 2 );
         if( string.IsNullOrEmpty(s_DebugZone) == false ) {
-            // A zone number at or past the limit returns before the matching EndHorizontal and
-            // EndVertical, and the remaining fields are not drawn that frame. The text fields are
-            // limited to digits only by their length, so int.Parse throws on any other character.
+            // A zone number at or past the limit closes the open groups and returns, and the
+            // remaining fields are not drawn that frame. The text fields are limited to digits
+            // only by their length, so int.Parse throws on any other character.
             if( int.Parse(s_DebugZone) >= def.c_nAllZoneNum ) {
+                GUILayout.EndHorizontal();
+                GUILayout.EndVertical();
                 return;
             }
 

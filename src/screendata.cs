@@ -195,9 +195,10 @@ public class ScreenData : MonoBehaviour
 			return inStr;
 		}
 
-		string outStr = string.Empty;
-		string[] temp = inStr.Split(AHEAD.ToCharArray());
-		for(int i = 0; i < temp.Length; i++)
+		// The text before the first escape, and after each escape's four hex digits, is plain.
+		string[] temp = inStr.Split(new string[] { AHEAD }, System.StringSplitOptions.None);
+		string outStr = temp[0];
+		for(int i = 1; i < temp.Length; i++)
 		{
 			if (temp[i].Length < 1)
 			{
@@ -207,10 +208,10 @@ public class ScreenData : MonoBehaviour
 			int charCode = 0;
 			try
 			{
-				// A piece that is not hex, or whose value ToChar rejects, is dropped silently.
-				charCode = int.Parse(temp[i], System.Globalization.NumberStyles.HexNumber);
+				// A piece that does not start with four hex digits is dropped silently.
+				charCode = int.Parse(temp[i].Substring(0, 4), System.Globalization.NumberStyles.HexNumber);
 				string s = System.Convert.ToChar(charCode).ToString();
-				outStr += s;
+				outStr += s + temp[i].Substring(4);
 			}
 			catch (System.Exception)
 			{

@@ -4,6 +4,8 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 /// <summary>The ranking server stand-in on a free loopback port, for the time of one test class.</summary>
@@ -92,16 +94,48 @@ public class RankingTests : IClassFixture<RankingServer>
 	}
 
 	[Fact]
-	public void InputWaitsForTheUploadTheRankingWindowStarts()
+	public void InputWaitsForTheUploadTheRankingWindowStartsUntilItTimesOut()
 	{
-		// a server that takes the request and does not answer keeps the upload running
+		// a server that takes the request and does not answer keeps the upload running for its ten seconds
 		var a_Silent = new TcpListener(IPAddress.Loopback, 0);
 		a_Silent.Start();
 		a_Silent.BeginAcceptTcpClient(null, null);
-		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap infobar_ranking/root/btn_back", null,
+		string a_Out = Host.Play("wait 4; tap btn_ranking; wait 3; tap infobar_ranking/root/btn_back; wait 8; tap infobar_ranking/root/btn_back", null,
 			("RANKING_SERVER_URL", $"http://127.0.0.1:{((IPEndPoint)a_Silent.LocalEndpoint).Port}/wePr2gut/"));
 		a_Silent.Stop();
-		Assert.EndsWith("> tap infobar_ranking/root/btn_back\n", a_Out.Replace("\r", ""));
+		Assert.EndsWith("> tap infobar_ranking/root/btn_back\n> wait 8\n> tap infobar_ranking/root/btn_back\nAudioSource.Play: se_cancel\n", a_Out.Replace("\r", ""));
+	}
+
+	[Fact]
+	public void ACancelledNameEditKeepsTheName()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PREFS", Path.GetTempFileName());
+		Environment.SetEnvironmentVariable("RANKING_SERVER_URL", m_Server.Url);
+		try
+		{
+			EngineHost.Reset();
+			ResourceManager.PrefabDeleteGroup(ResourceManager.eGroup.GUI);
+			ResourceManager.PrefabDeleteGroup(ResourceManager.eGroup.EXTERNAL);
+			EngineHost.LoadScene("scn_title");
+			foreach (string a_Line in new[] { "wait 4", "tap btn_ranking", "wait 3", "tap btn_nameedit" }) EngineHost.Command(a_Line);
+			var a_Keyboard = (TouchScreenKeyboard)typeof(TouchScreenKeyboard).GetField("s_Open", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			a_Keyboard.text = "Bob";
+			EngineHost.Frames(1);
+			a_Keyboard.wasCanceled = a_Keyboard.done = true;
+			EngineHost.Command("wait 1");
+			Assert.False(PlayerPrefs.HasKey("UserName"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("RANKING_SERVER_URL", null);
+			EngineHost.Reset();
+		}
+	}
+
+	[Fact]
+	public void RankingNamesKeepThePlainTextBesideTheirEscapes()
+	{
+		Assert.Equal("Zeus Zoë", ScreenData.unicodeB2S("Zeus Zo\\u00eb"));
 	}
 
 	[Fact]

@@ -42,9 +42,11 @@ public class TitleTests
 	[Fact]
 	public void ProfileEditsLabelsAndPrefsAndResetsAnInvalidMonth()
 	{
-		string a_Out = Host.Play("wait 4; tap btn_edit; wait 1.5; tap btn_name; type Alice; wait 1; tap btn_birthday; type 13; wait 1; type 25; wait 1; show; prefs");
-		Assert.Contains("username_label  UILabel.text=\"Alice\"", a_Out);
-		Assert.Contains("userName  UILabel.text=\"Alice\"", a_Out);
+		string a_Out = Host.Play("wait 4; tap btn_edit; wait 1.5; tap btn_name; type Alice; wait 1; tap btn_birthday; type 13; wait 1; type 25; wait 1; tap btn_name; type Bob; wait 1; show; prefs");
+		Assert.Contains("username_label  UILabel.text=\"Bob\"", a_Out);
+		Assert.Contains("userName  UILabel.text=\"Bob\"", a_Out);
+		// a second edit opens the same text keyboard
+		Assert.Contains("TouchScreenKeyboard.Open: \"Alice\" Default", a_Out);
 		Assert.Contains("BirthDay_Month = 1", a_Out);
 		Assert.Contains("BirthDay_Day = 25", a_Out);
 	}

@@ -102,7 +102,7 @@ namespace UnityEngine
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true,
 			bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
 		{
-			Engine.Print("TouchScreenKeyboard.Open: \"" + text + "\"");
+			Engine.Print("TouchScreenKeyboard.Open: \"" + text + "\" " + type);
 			return s_Open = new TouchScreenKeyboard { text = text ?? "" };
 		}
 	}
