@@ -230,6 +230,8 @@ public class GameSceneTests : IDisposable
 	{
 		File.Delete(m_Prefs);
 		Environment.SetEnvironmentVariable("UNITY_PREFS", m_Prefs);
+		// the same random draws each run, as the host plays them
+		Environment.SetEnvironmentVariable("UNITY_SEED", "1");
 		Console.SetOut(TextWriter.Null);
 		Clear();
 		mapManager.s_bReady = false;
@@ -240,6 +242,7 @@ public class GameSceneTests : IDisposable
 		Clear();
 		Console.SetOut(m_Out);
 		Environment.SetEnvironmentVariable("UNITY_PREFS", m_PrefsBefore);
+		Environment.SetEnvironmentVariable("UNITY_SEED", null);
 		File.Delete(m_Prefs);
 	}
 
