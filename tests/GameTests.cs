@@ -247,7 +247,7 @@ public class GameSceneTests : IDisposable
 	}
 
 	// An empty world; the prefabs ResourceManager keeps went with the last one, so they are let go too.
-	static void Clear()
+	internal static void Clear()
 	{
 		Reset();
 		ResourceManager.PrefabDeleteGroup(ResourceManager.eGroup.GUI);

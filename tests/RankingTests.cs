@@ -113,9 +113,7 @@ public class RankingTests : IClassFixture<RankingServer>
 		Environment.SetEnvironmentVariable("RANKING_SERVER_URL", m_Server.Url);
 		try
 		{
-			EngineHost.Reset();
-			ResourceManager.PrefabDeleteGroup(ResourceManager.eGroup.GUI);
-			ResourceManager.PrefabDeleteGroup(ResourceManager.eGroup.EXTERNAL);
+			GameSceneTests.Clear();
 			EngineHost.LoadScene("scn_title");
 			foreach (string a_Line in new[] { "wait 4", "tap btn_ranking", "wait 3", "tap btn_nameedit" }) EngineHost.Command(a_Line);
 			var a_Keyboard = (TouchScreenKeyboard)typeof(TouchScreenKeyboard).GetField("s_Open", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

@@ -84,9 +84,7 @@ public class TitleTests
 		def.c_bAUSmartPass = true;
 		try
 		{
-			EngineHost.Reset();
-			ResourceManager.PrefabDeleteGroup(ResourceManager.eGroup.GUI);
-			ResourceManager.PrefabDeleteGroup(ResourceManager.eGroup.EXTERNAL);
+			GameSceneTests.Clear();
 			EngineHost.LoadScene("scn_title");
 			foreach (string a_Line in new[] { "wait 4", "tap btn_hm", "wait 1.5" }) EngineHost.Command(a_Line);
 			Assert.True(GameObject.Find("wnd_privacypolicy(Clone)") != null);
