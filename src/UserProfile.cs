@@ -522,12 +522,12 @@ public class UserProfile : MonoBehaviour
 
 	public void onButtonDidPush(GameObject p_Sender)
 	{
-		GeneralData stub = p_Sender.GetComponent<GeneralData>();
+		GeneralData data = p_Sender.GetComponent<GeneralData>();
 		// A sender without GeneralData gives -1, which matches no case, so only the confirm sound
 		// plays.
 		int nValue = -1;
-		if (stub != null)
-			nValue = stub.intValue;
+		if (data != null)
+			nValue = data.intValue;
 		SoundHelper.instance.SePlay(SoundHelper.eNo.se_ok);
 		switch( (eButton)nValue)
 		{
