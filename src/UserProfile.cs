@@ -61,10 +61,10 @@ public class UserProfile : MonoBehaviour
 	public UILabel rival_label;
 
 	/// <summary>
-	/// Cast to TouchScreenKeyboardType and incremented after every name edit, so each opening of
-	/// the name keyboard uses the next keyboard type.
+	/// Cast to TouchScreenKeyboardType for the name keyboard; it stays 0, the default text
+	/// keyboard.
 	/// </summary>
-	int a_nType = 0;
+	int m_nKeyboardType = 0;
 
 	//*********************************************
 	public static UserProfile Create( GameObject p_Parent )
@@ -284,7 +284,7 @@ public class UserProfile : MonoBehaviour
 		// delay or on the empty-input exit.
 		m_bTouch = false;
 
-		TouchScreenKeyboard keyboard = TouchScreenKeyboard.Open(username_label.text,(TouchScreenKeyboardType)a_nType);
+		TouchScreenKeyboard keyboard = TouchScreenKeyboard.Open(username_label.text,(TouchScreenKeyboardType)m_nKeyboardType);
 
 		while (!keyboard.done) 
 		{
