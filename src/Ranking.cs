@@ -250,19 +250,19 @@ public class Ranking : MonoBehaviour
 		// six characters.
 		while (!keyboard.done)
 		{
-			if(keyboard.text.Length <= 6)
+			if(keyboard.text.Length <= UserProfile.NAME_INPUT_MAX)
 			{
 				name = keyboard.text;
 			}
 			else
 			{
-				keyboard.text = keyboard.text.Substring(0,6);
+				keyboard.text = keyboard.text.Substring(0,UserProfile.NAME_INPUT_MAX);
 			}
 			yield return 0;
 		}
 		// An empty result, or a cancelled keyboard, leaves the name unchanged and reopens input.
 		if (!keyboard.wasCanceled && !string.IsNullOrEmpty(keyboard.text))
-			name = keyboard.text.Substring(0, Mathf.Min(keyboard.text.Length, 6));
+			name = keyboard.text.Substring(0, Mathf.Min(keyboard.text.Length, UserProfile.NAME_INPUT_MAX));
 		else
 		{
 			m_bTouch = true;
