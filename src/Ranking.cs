@@ -207,12 +207,12 @@ public class Ranking : MonoBehaviour
 		
 		// Only the screen whose nPageNo equals the current page stays active, and only after
 		// PageCreate has built it.
-		foreach (var l in ScreenList)
+		foreach (var page in ScreenList)
 		{
-			if (l.nPageNo == m_nPageNo)
-				l.gameObject.SetActive(true);
+			if (page.nPageNo == m_nPageNo)
+				page.gameObject.SetActive(true);
 			else
-				l.gameObject.SetActive(false);
+				page.gameObject.SetActive(false);
 		}
 		
 		m_bTouch = true;
