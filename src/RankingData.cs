@@ -15,9 +15,9 @@ public class RankingData : MonoBehaviour
 	public UILabel name_label;
 	public UILabel score_label;
 	
-	string	a_Rank				= "_rank";
-	string	a_Name				= "_name";
-	string	a_Score				= "_score";
+	string	m_RankSuffix		= "_rank";
+	string	m_NameSuffix		= "_name";
+	string	m_ScoreSuffix		= "_score";
 	
 	public void Init(int p_nIndex, string p_Rank, string p_Name, string p_Score)
 	{
@@ -29,16 +29,16 @@ public class RankingData : MonoBehaviour
 	
 	public void Load(string p_BaseKey)
 	{
-		m_Rank     = PlayerPrefs.GetString(p_BaseKey + a_Rank + m_nIndex.ToString());
-		m_NickName = PlayerPrefs.GetString(p_BaseKey + a_Name + m_nIndex.ToString());
-		m_Score    = PlayerPrefs.GetString(p_BaseKey + a_Score + m_nIndex.ToString());
+		m_Rank     = PlayerPrefs.GetString(p_BaseKey + m_RankSuffix + m_nIndex.ToString());
+		m_NickName = PlayerPrefs.GetString(p_BaseKey + m_NameSuffix + m_nIndex.ToString());
+		m_Score    = PlayerPrefs.GetString(p_BaseKey + m_ScoreSuffix + m_nIndex.ToString());
 	}
 	
 	public void Save(string p_BaseKey)
 	{
-		PlayerPrefs.SetString(p_BaseKey + a_Rank + m_nIndex.ToString(), m_Rank);
-		PlayerPrefs.SetString(p_BaseKey + a_Name + m_nIndex.ToString(), m_NickName);
-		PlayerPrefs.SetString(p_BaseKey + a_Score + m_nIndex.ToString(), m_Score);
+		PlayerPrefs.SetString(p_BaseKey + m_RankSuffix + m_nIndex.ToString(), m_Rank);
+		PlayerPrefs.SetString(p_BaseKey + m_NameSuffix + m_nIndex.ToString(), m_NickName);
+		PlayerPrefs.SetString(p_BaseKey + m_ScoreSuffix + m_nIndex.ToString(), m_Score);
 		// Flushes to disk straight away, so the saved row survives the app closing.
 		PlayerPrefs.Save();
 	}
