@@ -29,7 +29,7 @@ public class ScreenData : MonoBehaviour
 	public List<RankingData> m_DataList;
 	//------------------- private -------------------
 	private Vector2 base_pos = new Vector2(0.0f, 100.0f);
-	private float a_fSaparate_Y = -40.0f;
+	private float m_fSaparate_Y = -40.0f;
 	//セーブしたかどうか
 	[SerializeField] private bool m_bCreate;
 	[SerializeField] private bool m_bSaveData;
@@ -110,9 +110,9 @@ public class ScreenData : MonoBehaviour
 			obj.transform.localScale = Vector2.one;
 			m_DataList.Add(obj.GetComponent<RankingData>());
 
-			// Rows stack downward from base_pos.y in steps of a_fSaparate_Y; with 100 and -40, row
+			// Rows stack downward from base_pos.y in steps of m_fSaparate_Y; with 100 and -40, row
 			// 0 sits at 100, row 1 at 60 and row 3 at -20.
-			float a_fPos_y = base_pos.y + (a_fSaparate_Y * a);
+			float a_fPos_y = base_pos.y + (m_fSaparate_Y * a);
 			CSTransform.SetPos_Y(obj.transform, a_fPos_y, true);
 
 			// Rows stay hidden until they hold their first data, so empty placeholders are never
