@@ -196,11 +196,11 @@ public class ScreenData : MonoBehaviour
 		}
 
 		// The text before the first escape, and after each escape's four hex digits, is plain.
-		string[] temp = inStr.Split(new string[] { AHEAD }, System.StringSplitOptions.None);
-		string outStr = temp[0];
-		for(int i = 1; i < temp.Length; i++)
+		string[] pieces = inStr.Split(new string[] { AHEAD }, System.StringSplitOptions.None);
+		string outStr = pieces[0];
+		for(int i = 1; i < pieces.Length; i++)
 		{
-			if (temp[i].Length < 1)
+			if (pieces[i].Length < 1)
 			{
 				continue;
 			}
@@ -209,9 +209,9 @@ public class ScreenData : MonoBehaviour
 			try
 			{
 				// A piece that does not start with four hex digits is dropped silently.
-				charCode = int.Parse(temp[i].Substring(0, 4), System.Globalization.NumberStyles.HexNumber);
+				charCode = int.Parse(pieces[i].Substring(0, 4), System.Globalization.NumberStyles.HexNumber);
 				string s = System.Convert.ToChar(charCode).ToString();
-				outStr += s + temp[i].Substring(4);
+				outStr += s + pieces[i].Substring(4);
 			}
 			catch (System.Exception)
 			{
