@@ -1340,7 +1340,7 @@ public class RecordData : MonoBehaviour
 			//保存用IntArray
 			int[] value = new int[3];
 			//各種類の％
-			float parcent,hoge;
+			float parcent,parcent_BP;
 			
 			if( def.isEndlessJourney == true )
 			{
@@ -1359,12 +1359,12 @@ public class RecordData : MonoBehaviour
 			{
 
 				//Averageの算出
-				hoge = (float)s_nZeroSkip_Total_BP / (float)s_nCatchBar_Total_BP * 100f;
-				s_nZeroSkip_Average_BP = Mathf.RoundToInt(hoge);
-				hoge = (float)s_nOneSkip_Total_BP / (float)s_nCatchBar_Total_BP * 100f;
-				s_nOneSkip_Average_BP = Mathf.RoundToInt(hoge);
-				hoge = (float)s_nTwoSkip_Total_BP / (float)s_nCatchBar_Total_BP * 100f;
-				s_nTwoSkip_Average_BP = Mathf.RoundToInt(hoge);
+				parcent_BP = (float)s_nZeroSkip_Total_BP / (float)s_nCatchBar_Total_BP * 100f;
+				s_nZeroSkip_Average_BP = Mathf.RoundToInt(parcent_BP);
+				parcent_BP = (float)s_nOneSkip_Total_BP / (float)s_nCatchBar_Total_BP * 100f;
+				s_nOneSkip_Average_BP = Mathf.RoundToInt(parcent_BP);
+				parcent_BP = (float)s_nTwoSkip_Total_BP / (float)s_nCatchBar_Total_BP * 100f;
+				s_nTwoSkip_Average_BP = Mathf.RoundToInt(parcent_BP);
 				//配列のトータル
 				total = s_nZeroSkip_Average_BP + s_nOneSkip_Average_BP + s_nTwoSkip_Average_BP;
 				value = new int[] { s_nZeroSkip_Average_BP, s_nOneSkip_Average_BP, s_nTwoSkip_Average_BP };
