@@ -1733,9 +1733,8 @@ public class RecordData : MonoBehaviour
 		
 		public void PageDidPush()
 		{
-				bool		_NextSet	=	true;
 				// XOR with true flips the page flag on each press.
-				m_bPage ^= _NextSet;
+				m_bPage ^= true;
 					
 				// バラ鬱ぴく
 				if( m_bPage == true )

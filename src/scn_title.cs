@@ -903,8 +903,7 @@ public class scn_title : SceneBase
     /// </summary>
     public void VolumeDidPush()
     {
-        bool a_bTemp = true;
-        def.c_bVolume ^= a_bTemp;
+        def.c_bVolume ^= true;
         if ( def.c_bVolume == true ) {
             AudioListener.volume = 1.0f;
             btn_vol.transform.FindChild( "Background" ).GetComponent<UISprite>().spriteName = "btn_vol_on";
@@ -920,8 +919,7 @@ public class scn_title : SceneBase
     }
     public void VibrationDidPush()
     {
-        bool a_bTemp = true;
-        def.c_bVibration ^= a_bTemp;
+        def.c_bVibration ^= true;
         if ( def.c_bVibration == true ) {
             btn_vib.transform.FindChild( "Background" ).GetComponent<UISprite>().spriteName = "btn_vib_on";
             btn_vib.GetComponent<UIButton>().normalSprite = "btn_vib_on";
@@ -1159,8 +1157,7 @@ public class scn_title : SceneBase
         RecordData.PlayCount_Update();
         yield return new WaitForSeconds( 0.2f );
         
-        string a_ProperName = def.c_SceneName_Game;
-        UnityEngine.SceneManagement.SceneManager.LoadScene( a_ProperName );
+        UnityEngine.SceneManagement.SceneManager.LoadScene( def.c_SceneName_Game );
     }
 
     public void OnGUITest( int p_nWindowID )
