@@ -1188,8 +1188,8 @@ public class scn_title : SceneBase
             s_DebugHoleCount = holeNum.ToString();
         }
         {
-            bool l_flg = jsonZoneData[rootKey][p_nZoneNum]["connectedHole"].b;
-            s_bConnectedHole = l_flg;
+            bool connectedHole = jsonZoneData[rootKey][p_nZoneNum]["connectedHole"].b;
+            s_bConnectedHole = connectedHole;
         }
 
     }
