@@ -364,8 +364,8 @@ public class scn_title : SceneBase
 
     public void ZoneName_Set()
     {
-        // Mode 1 means battle. Here the zone sprite keeps whatever it showed before.
-        if (def.c_nGameMode == 1) return; // 対戦モードならゾーン名表示しない
+        // In battle mode the zone sprite keeps whatever it showed before.
+        if (def.isBurarinpic) return; // 対戦モードならゾーン名表示しない
 
         // Zone sprites are named with two digits. For example, zone 3 becomes "zone03".
         string spriteName = string.Format("zone{0:D2}", RecordData.s_nArrivalZone_EJ);
