@@ -117,20 +117,20 @@ public class MeasureTime : MonoBehaviour {
 	}
 
 	public static MeasureTime SecondToTime(int p_nSecond){
-		MeasureTime Time = Instance();
+		MeasureTime time = Instance();
 		if(p_nSecond >= 3600){
-			Time.nHour = p_nSecond / 3600;
-			p_nSecond -= Time.nHour * 3600;
+			time.nHour = p_nSecond / 3600;
+			p_nSecond -= time.nHour * 3600;
 		}
 		if (p_nSecond >= 60){
-			Time.nMinute = p_nSecond/ 60;
-			p_nSecond -= Time.nMinute * 60;
+			time.nMinute = p_nSecond/ 60;
+			p_nSecond -= time.nMinute * 60;
 		}
 		if(p_nSecond > 0){
-			Time.nSecond = p_nSecond;
+			time.nSecond = p_nSecond;
 		}
 
-		return Time;
+		return time;
 	}
 
 	/// <summary>
@@ -139,33 +139,33 @@ public class MeasureTime : MonoBehaviour {
 	/// </summary>
 	public static MeasureTime Instance(){
 		GameObject go = new GameObject();
-		MeasureTime Time = go.AddComponent<MeasureTime>();
+		MeasureTime time = go.AddComponent<MeasureTime>();
 		// A plain value holder: no Start (Init) or Update of its own.
-		Time.enabled = false;
+		time.enabled = false;
 		Destroy(go);
-		return Time;
+		return time;
 	}
 
 	/// <summary>
 	/// Example: 3725.5 gives 1 h, 2 min, 5 s and 50 hundredths.
 	/// </summary>
 	public static MeasureTime SecondToTime(float p_fSecond){
-		MeasureTime Time = Instance();
+		MeasureTime time = Instance();
 		if(p_fSecond >= 3600){
-			Time.nHour = (int)p_fSecond / 3600;
-			p_fSecond -= Time.nHour * 3600;
+			time.nHour = (int)p_fSecond / 3600;
+			p_fSecond -= time.nHour * 3600;
 		}
 		if (p_fSecond >= 60){
-			Time.nMinute = (int)p_fSecond/ 60;
-			p_fSecond -= Time.nMinute * 60;
+			time.nMinute = (int)p_fSecond/ 60;
+			p_fSecond -= time.nMinute * 60;
 		}
 		if(p_fSecond > 0){
-			Time.nSecond = (int)p_fSecond;
-			p_fSecond -= Time.nSecond;
-			Time.nMilliSecond = (int)(p_fSecond * 100);
+			time.nSecond = (int)p_fSecond;
+			p_fSecond -= time.nSecond;
+			time.nMilliSecond = (int)(p_fSecond * 100);
 		}
 
-		return Time;
+		return time;
 	}
 
 	/// <summary>
