@@ -421,9 +421,9 @@ public class mapManager : MonoBehaviour
         
         //ゲームスタートにコメンタリーを再生
         if (def.isEndlessJourney || def.isRanking)
-            {Commentary.instance.Commentary_Show(5, 1); }
+            {Commentary.instance.Commentary_Show((int)Commentary.eCondition_EJ.PlayStart, 1); }
         else if (def.isBurarinpic)
-            {Commentary.instance.Commentary_Show(9, 1); }
+            {Commentary.instance.Commentary_Show((int)Commentary.eCondition_BP.PlayStart, 1); }
 
         // Cleared so the next Init performs the screen size adjustment again.
         m_bRetry = false;
@@ -1162,9 +1162,9 @@ public class mapManager : MonoBehaviour
 
                     // アイテムゲット解説
                           if (def.isEndlessJourney || def.isRanking)
-                              {Commentary.instance.Commentary_Show(17, 1, item.itemName);}
+                              {Commentary.instance.Commentary_Show((int)Commentary.eCondition_EJ.ItemGet, 1, item.itemName);}
                      else if (def.isBurarinpic)
-                              {Commentary.instance.Commentary_Show(6 , 1, item.itemName);}
+                              {Commentary.instance.Commentary_Show((int)Commentary.eCondition_BP.ItemGet, 1, item.itemName);}
 
                     zoneData zone = GetZoneData(item.nZoneNum);
                     zone.itemList.Remove(item);                      //取ったのでリストから削除
@@ -1698,7 +1698,7 @@ public class mapManager : MonoBehaviour
                  if (s_nRound == 2) {
                      
                      if (def.isEndlessJourney || def.isRanking) {
-                         Commentary.instance.Commentary_Show(21,2); }             // １周した場合 3秒
+                         Commentary.instance.Commentary_Show((int)Commentary.eCondition_EJ.OneRoundTheWorld, 2); }             // １周した場合 3秒
                      
                      // スタッフロール
                      GameObject StaffRoll = ResourceManager.PrefabLoadAndInstantiate(defSystem.c_PrefabPath + "StaffRoll", ResourceManager.eGroup.EXTERNAL, Vector3.zero);
@@ -1709,7 +1709,7 @@ public class mapManager : MonoBehaviour
                  } 
             else if (s_nRound > 2) {
                     if (def.isEndlessJourney || def.isRanking) {
-                        Commentary.instance.Commentary_Show(22, 2);             // ２周目以降ホームタウン  3秒
+                        Commentary.instance.Commentary_Show((int)Commentary.eCondition_EJ.RoundTheWorlds, 2);             // ２周目以降ホームタウン  3秒
                     }
                 }
             }

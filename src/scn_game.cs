@@ -556,7 +556,7 @@ private		int						a_nZoneNum = 0;
 
 		if (def.isBurarinpic){
 			// サウンド鳴らせちゃう・・
-			Commentary.instance.Commentary_Show(5, 1, string.Empty);
+			Commentary.instance.Commentary_Show((int)Commentary.eCondition_BP.ReStart, 1, string.Empty);
 		}
 
 		a_Player.bTouch	 = true;
