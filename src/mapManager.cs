@@ -1152,8 +1152,8 @@ public class mapManager : MonoBehaviour
                         // In these modes an item restores power instead of counting, capped at
                         // 100.
                         m_Player.nPower += Item.RECOVERY;
-                        if (m_Player.nPower > 100) {
-                            m_Player.nPower = 100;
+                        if (m_Player.nPower > Player.s_nPowerMax) {
+                            m_Player.nPower = Player.s_nPowerMax;
                         }
                     }
                     
@@ -1543,9 +1543,9 @@ public class mapManager : MonoBehaviour
                     fEnd = 1f;
                 }
                 // The refill is trimmed so power never passes 100.
-                if (m_Player.nPower + nAddPower > 100) { // 100を超えた値の時は調整
+                if (m_Player.nPower + nAddPower > Player.s_nPowerMax) { // 100を超えた値の時は調整
                     // 余り足場パワーの計算
-                    nAddPower =  100 - m_Player.nPower;
+                    nAddPower =  Player.s_nPowerMax - m_Player.nPower;
                 }
 
                 int nCount = 0 ;
