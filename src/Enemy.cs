@@ -700,7 +700,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public float ArmScale_Get(Vector3 p_Pos, BarData p_Target)
     {
-        float a_fDefaultSize = 58f;
+        float a_fDefaultSize = s_fArmDefaultSize;
         int a_nNumber = p_Target.GetComponent<BarData>().nNumber_Zone % m_MapMan.m_ZoneList[p_Target.nZoneNum].nBarNum;
         if ( Bar_Get( a_nNumber ) == null ){
             return 0;
@@ -1064,7 +1064,7 @@ public class Enemy : MonoBehaviour
                 GameObject a_DummyObj = new GameObject();
                 a_DummyObj.transform.localPosition = transform.localPosition;
                 float a_Dist = Vector3.Distance(a_DummyObj.transform.localPosition, m_CatchBar_Front.transform.localPosition);
-                a_fScale_Y = a_Dist / 58f;
+                a_fScale_Y = a_Dist / s_fArmDefaultSize;
                 CSTransform.SetScale_Y(m_NotAnimArm.transform, a_fScale_Y);
                 float a_fRot = CSTransform.Atan2_Get_Euler(catchBar_Front.transform, a_DummyObj.transform);
                 a_fRot -= 90f;

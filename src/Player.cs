@@ -893,7 +893,7 @@ public class Player : MonoBehaviour
 				GameObject a_DummyObj = new GameObject();
 				a_DummyObj.transform.localPosition = transform.localPosition;
 				float a_Dist = Vector3.Distance(a_DummyObj.transform.localPosition, m_CatchBar_Front.transform.localPosition);
-				a_fScale_Y = a_Dist / 58f;
+				a_fScale_Y = a_Dist / s_fArmDefaultSize;
 				CSTransform.SetScale_Y(m_NotAnimArm.transform, a_fScale_Y);
 				float a_fRot = CSTransform.Atan2_Get_Euler(catchBar_Front.transform, a_DummyObj.transform);
 				a_fRot -= 90f;
