@@ -496,9 +496,9 @@ public class Player : MonoBehaviour
 		}
 		int nMaxValue = m_MapMan.barRoot.transform.childCount;
 		for (int i = 0; i < nMaxValue; i++){
-			BarData p_Bar = m_MapMan.barRoot.transform.GetChild(i).GetComponent<BarData>();
-			if (p_Bar.nNumber_Zone == p_nNumber){
-				return p_Bar;
+			BarData a_Bar = m_MapMan.barRoot.transform.GetChild(i).GetComponent<BarData>();
+			if (a_Bar.nNumber_Zone == p_nNumber){
+				return a_Bar;
 			}
 		}
 		return null;
