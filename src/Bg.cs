@@ -82,8 +82,7 @@ public class Bg : MonoBehaviour {
 	
 	public static Bg Create(GameObject root)
 	{
-		Bg p_BG = root.AddComponent<Bg>();
-		return p_BG;
+		return root.AddComponent<Bg>();
 	}
 	
 	public static void Remove(Bg p_BG)
@@ -404,9 +403,7 @@ public class Bg : MonoBehaviour {
 		
 		Vector2 pivot = Vector2.zero;
 		Rect rect = new Rect(0,0, tex.width ,tex.height);
-		var p_sp = Sprite.Create(tex, rect, pivot ,p_Pixel);
-		
-		return p_sp;
+		return Sprite.Create(tex, rect, pivot ,p_Pixel);
 	}
 	
 	UI2DSprite UISpriteCreate(Sprite p_Sp ,int p_nDepth ,Transform p_Parent=null ,string p_Name="UISprite"){
@@ -512,8 +509,7 @@ public class Bg : MonoBehaviour {
 	}
 
 	public UI2DSprite[] Sprites_AllGet(){
-		UI2DSprite[] p_Sprites = panel.GetComponentsInChildren<UI2DSprite>(true);
-		return p_Sprites;
+		return panel.GetComponentsInChildren<UI2DSprite>(true);
 	}
 
 	public IEnumerator FadeIn(float p_fFadeTime){
