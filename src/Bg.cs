@@ -399,29 +399,29 @@ public class Bg : MonoBehaviour {
 		
 		// 100 pixels per unit; with MakePixelPerfect the widget size follows the texture size in
 		// pixels.
-		float p_Pixel = 100;
+		float a_Pixel = 100;
 		
 		Vector2 pivot = Vector2.zero;
 		Rect rect = new Rect(0,0, tex.width ,tex.height);
-		return Sprite.Create(tex, rect, pivot ,p_Pixel);
+		return Sprite.Create(tex, rect, pivot ,a_Pixel);
 	}
 	
 	UI2DSprite UISpriteCreate(Sprite p_Sp ,int p_nDepth ,Transform p_Parent=null ,string p_Name="UISprite"){
-		UI2DSprite p_uiSP = new GameObject(p_Name).AddComponent<UI2DSprite>();
+		UI2DSprite a_uiSP = new GameObject(p_Name).AddComponent<UI2DSprite>();
 		
-		p_uiSP.gameObject.transform.parent = p_Parent;
+		a_uiSP.gameObject.transform.parent = p_Parent;
 		
-		p_uiSP.sprite2D = p_Sp;
-		p_uiSP.pivot = UIWidget.Pivot.BottomLeft;
-		p_uiSP.depth = p_nDepth;
-		p_uiSP.MakePixelPerfect();
+		a_uiSP.sprite2D = p_Sp;
+		a_uiSP.pivot = UIWidget.Pivot.BottomLeft;
+		a_uiSP.depth = p_nDepth;
+		a_uiSP.MakePixelPerfect();
 		
 		if(p_Parent != null){
-			p_uiSP.gameObject.layer = p_Parent.gameObject.layer;
+			a_uiSP.gameObject.layer = p_Parent.gameObject.layer;
 		}
 		
-		p_uiSP.transform.localPosition = Vector3.zero;
-		return p_uiSP;
+		a_uiSP.transform.localPosition = Vector3.zero;
+		return a_uiSP;
 	}
 	
 	public void ScrollInit(float x, float y){
@@ -495,17 +495,17 @@ public class Bg : MonoBehaviour {
 		
 		//キャラの移動は即なので　背景をスクロールずらして修正する。
 		
-		Vector3 p_Layer0_Pos = new Vector3(pos.x *0.5f ,pos.y);
-		LayerUpdate(1,p_Layer0_Pos);
+		Vector3 a_Cloud_Pos = new Vector3(pos.x *0.5f ,pos.y);
+		LayerUpdate(1,a_Cloud_Pos);
 		
 		//背景も動かすんだけど、キャラが動く分と追いつくまで時間がかかるので、前フレーム伝搬問題をおこす。
 		//これは、リロードの差のタイミングを考えればあまり気にしないでいいものなのか
 		
-		Vector3 p_Layer1_Pos = new Vector3(pos.x *0.3f ,pos.y);
-		LayerUpdate(2,p_Layer1_Pos);
+		Vector3 a_Far_Pos = new Vector3(pos.x *0.3f ,pos.y);
+		LayerUpdate(2,a_Far_Pos);
 		
-		Vector3 p_Layer2_Pos = new Vector3(pos.x *0.75f ,pos.y);
-		LayerUpdate(3,p_Layer2_Pos);
+		Vector3 a_Near_Pos = new Vector3(pos.x *0.75f ,pos.y);
+		LayerUpdate(3,a_Near_Pos);
 	}
 
 	public UI2DSprite[] Sprites_AllGet(){
