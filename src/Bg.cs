@@ -188,8 +188,8 @@ public class Bg : MonoBehaviour {
 		{
 			// Tag packs layer and image as layer*100+image, e.g. 205 is layer 2, image 5; this
 			// holds while a layer has fewer than 100 images.
-			int layerNo = (int)(tag / 100);
-			int texID = (int)(tag % 100);
+			int layerNo = tag / 100;
+			int texID = tag % 100;
 			tex2d.wrapMode = TextureWrapMode.Repeat;
 			textures[layerNo][texID] = tex2d;
 			sprites[layerNo][texID] = SpriteCreate(tex2d);
@@ -366,8 +366,8 @@ public class Bg : MonoBehaviour {
 		float effectArea = def.c_fFactWidth / 2;
 		// Lays three 720-wide tiles side by side from the left edge of the effect area: C at the
 		// edge, A at +720, B at +1440. LayerUpdate's 720 step must match this width.
-		sp0.transform.localPosition = new Vector3((float)(-effectArea+720),0,0);//720x480　最低量指定解像度　
-		sp1.transform.localPosition = new Vector3((float)(-effectArea+720+720),0,0);
+		sp0.transform.localPosition = new Vector3(-effectArea+720,0,0);//720x480　最低量指定解像度　
+		sp1.transform.localPosition = new Vector3(-effectArea+720+720,0,0);
 		sp2.transform.localPosition = new Vector3(-effectArea,0,0);
 
 		if(def.isBurarinpic){

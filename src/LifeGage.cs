@@ -27,7 +27,7 @@ public class LifeGage : MonoBehaviour {
 		
 		int power = player.nPower;
 
-		float percent = (float)power * 0.01f;
+		float percent = power * 0.01f;
 
 		life.fillAmount = percent;
 		// The first warning plays only at exactly 35, so a drop that skips past 35 misses it; both

@@ -1380,7 +1380,7 @@ private		int						a_nZoneNum = 0;
 	//---------------------------------------------------------------------------
 	public void SendButton_Update()
 	{
-		((Collider)btn_send.GetComponent<BoxCollider>()).enabled	=	SendScore.canSendScore == true;
+		btn_send.GetComponent<BoxCollider>().enabled	=	SendScore.canSendScore == true;
 
 		// まぁしかたないよね
 		UIWidget[] a_arrSprite	=	btn_send.GetComponentsInChildren<UIWidget>();
