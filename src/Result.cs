@@ -91,21 +91,21 @@ public class Result : MonoBehaviour
         int[] n_skip = new int[3] { result.m_nZeroSkip_Average,result.m_nOneSkip_Average, result.m_nTwoSkip_Average };
         // This is the largest rate. Ties go to the first in zero, one, two order, because the
         // if/else chain below stops at the first match.
-        int n_smallnum = Mathf.Max(n_skip);
+        int n_maxnum = Mathf.Max(n_skip);
 
 
         // A total of 0 means no skips at all, so it is left at 0 instead of forcing a point in.
         if (n_total < 100 && n_total != 0)
         {
-            if (result.m_nZeroSkip_Average == n_smallnum)
+            if (result.m_nZeroSkip_Average == n_maxnum)
             {
                 result.m_nZeroSkip_Average += 1;
             }
-            else if (result.m_nOneSkip_Average == n_smallnum)
+            else if (result.m_nOneSkip_Average == n_maxnum)
             {
                 result.m_nOneSkip_Average += 1;
             }
-            else if (result.m_nTwoSkip_Average == n_smallnum)
+            else if (result.m_nTwoSkip_Average == n_maxnum)
             {
                 result.m_nTwoSkip_Average += 1;
             }
@@ -113,15 +113,15 @@ public class Result : MonoBehaviour
         }
         else if (n_total > 100 && n_total != 0)
         {
-            if (result.m_nZeroSkip_Average == n_smallnum)
+            if (result.m_nZeroSkip_Average == n_maxnum)
             {
                 result.m_nZeroSkip_Average -= 1;
             }
-            else if (result.m_nOneSkip_Average == n_smallnum)
+            else if (result.m_nOneSkip_Average == n_maxnum)
             {
                 result.m_nOneSkip_Average -= 1;
             }
-            else if (result.m_nTwoSkip_Average == n_smallnum)
+            else if (result.m_nTwoSkip_Average == n_maxnum)
             {
                 result.m_nTwoSkip_Average -= 1;
             }
