@@ -62,26 +62,26 @@ public class Result : MonoBehaviour
 
         result.m_nMileNum = p_nMileNum;
 
-        float f_check = 0;
+        float f_rate = 0;
 
         // A zero count leaves the rate at its default 0. This also skips the division when nothing
         // was recorded.
         if (p_nZeroSkip > 0)
         {
-            f_check = ((float)p_nZeroSkip / (float)p_nBarCount) * 100;
-            result.m_nZeroSkip_Average = Mathf.RoundToInt(f_check);
+            f_rate = ((float)p_nZeroSkip / (float)p_nBarCount) * 100;
+            result.m_nZeroSkip_Average = Mathf.RoundToInt(f_rate);
         }
 
         if (p_nOneSkip > 0)
         {
-            f_check = ((float)p_nOneSkip / (float)p_nBarCount) * 100;
-            result.m_nOneSkip_Average = Mathf.RoundToInt(f_check);
+            f_rate = ((float)p_nOneSkip / (float)p_nBarCount) * 100;
+            result.m_nOneSkip_Average = Mathf.RoundToInt(f_rate);
         }
 
         if (p_nTwoSkip > 0)
         {
-            f_check = ((float)p_nTwoSkip / (float)p_nBarCount) * 100;
-            result.m_nTwoSkip_Average = Mathf.RoundToInt(f_check);
+            f_rate = ((float)p_nTwoSkip / (float)p_nBarCount) * 100;
+            result.m_nTwoSkip_Average = Mathf.RoundToInt(f_rate);
         }
 
         // Skip rates are rounded separately, so their sum can miss 100. Only one point is moved,
