@@ -21,9 +21,9 @@ public class Evaluate {
 	public static string EvaluateText_Get() {
 		TextAsset textAsset = Resources.Load("Texts/evaluateData") as TextAsset;
 		JSONObject json = new JSONObject(textAsset.ToString());
-		string toString = def.GameMode_GetString();
-		string text = def.Language_GetString().ToLower();
-		return json[toString][s_nEvaluate_Score][text].str;
+		string gameMode = def.GameMode_GetString();
+		string language = def.Language_GetString().ToLower();
+		return json[gameMode][s_nEvaluate_Score][language].str;
 	}
 
 	/// <summary>
