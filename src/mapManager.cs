@@ -649,10 +649,10 @@ public class mapManager : MonoBehaviour
         get
         {
             //ゲーム開始
-            GameObject gameObjectTetris = new GameObject("mapManager"); //生成
-            mapManager gamePlayTetris = gameObjectTetris.AddComponent<mapManager>(); //アタッチ
+            GameObject mapManagerObj = new GameObject("mapManager"); //生成
+            mapManager mapMan = mapManagerObj.AddComponent<mapManager>(); //アタッチ
             //インスタンスをリターン
-            return gamePlayTetris;
+            return mapMan;
         }
     }
 
