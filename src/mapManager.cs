@@ -1770,11 +1770,11 @@ public class mapManager : MonoBehaviour
     {
         // A coroutine is started every frame, but it finishes at once, so the work runs
         // synchronously each frame.
-        StartCoroutine(Test());           
+        StartCoroutine(Manager_Exec());           
     }
 
     
-    IEnumerator Test()
+    IEnumerator Manager_Exec()
     {
         if (s_bReady) {
             // Bars are handled before walkers and items because those read bar state.
