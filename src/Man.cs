@@ -227,8 +227,8 @@ public class Man : MonoBehaviour {
 
 		float a_fTime = 0.0f;
 
-		bool flag = false;
-		while(!flag){
+		bool a_bEnd = false;
+		while(!a_bEnd){
 			// Stops the coroutine if the object was destroyed elsewhere during the fall.
 			if(m_bOnDestroy){
 				yield break;
@@ -239,7 +239,7 @@ public class Man : MonoBehaviour {
 			yield return 0;
 
 			if(a_fTime >= 2.0f){
-				flag = true;
+				a_bEnd = true;
 			}
 		}
 
@@ -264,7 +264,7 @@ public class Man : MonoBehaviour {
 			return;
 		}
 		
-		bool flag = false;
+		bool bAnimate = false;
 		float translatePeriod = 0.0f;
 		List<int> spriteNoList = new List<int>();
 		if(!m_bMove && m_nMovePtn == (int)eMovePtn.Stop){
@@ -272,7 +272,7 @@ public class Man : MonoBehaviour {
 			for(int i = 6; i <= 7; i ++){
 				spriteNoList.Add(i);
 			}
-			flag = true;
+			bAnimate = true;
 		}else if(!m_bDead && m_bMove){
 			translatePeriod = 0.14f;
 			if(m_nMovePtn == (int)eMovePtn.Spd_Fast){
@@ -286,10 +286,10 @@ public class Man : MonoBehaviour {
 			for(int i = 1; i <= 5; i ++){
 				spriteNoList.Add(i);
 			}
-			flag = true;
+			bAnimate = true;
 		}
 
-		if(!flag){return;}
+		if(!bAnimate){return;}
 		
 		a_fTime += Time.deltaTime;
 		if(a_fTime >= translatePeriod){
