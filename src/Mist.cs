@@ -14,7 +14,7 @@ public class Mist : MonoBehaviour {
 	public AnimationEvent animevent;
 	public UITexture sprite;
 
-	private bool flag;
+	private bool m_bPlaying;
 
 	public int nDepth{
 		get{return m_nDepth;}
@@ -42,7 +42,7 @@ public class Mist : MonoBehaviour {
 	}
 
 	IEnumerator Animation_Exec(){
-		if(flag){
+		if(m_bPlaying){
 			yield break;
 		}
 
@@ -69,11 +69,11 @@ public class Mist : MonoBehaviour {
 		// The flag is set only while waiting, so it covers only frames where the animation has not
 		// ended yet.
 		while(!animevent.bAnimEnd){
-			flag = true;
+			m_bPlaying = true;
 			yield return 0;
 		}
 		
-		flag = false;
+		m_bPlaying = false;
 		animevent.bAnimEnd = false;
 
 	}
