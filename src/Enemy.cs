@@ -383,7 +383,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public int Aboid_Check()
     {
-        List<int> aboudList = new List<int>();
+        List<int> catchList = new List<int>();
         List<int> missList = new List<int>();
 
         int a_nChildCount = m_MapMan.barRoot.transform.childCount;
@@ -404,7 +404,7 @@ public class Enemy : MonoBehaviour
                     a_Bar = m_MapMan.barRoot.transform.GetChild(j).GetComponent<BarData>();
                     if (a_Bar.CheckCatch())
                     {
-                        aboudList.Add(a_nCheck);
+                        catchList.Add(a_nCheck);
                     }
                     else
                     {
@@ -429,8 +429,8 @@ public class Enemy : MonoBehaviour
         }
 
         // The list of catchable jumps must not be empty here, or the index fails.
-        a_nRandomNumber = Random.Range(0, aboudList.Count);
-        return aboudList[a_nRandomNumber];
+        a_nRandomNumber = Random.Range(0, catchList.Count);
+        return catchList[a_nRandomNumber];
     }
 
     /// <summary>
