@@ -114,8 +114,7 @@ public class BarData : MonoBehaviour
     {
         get
         {
-            Vector2 l_Size = new Vector2(40, 48);
-            return l_Size;
+            return new Vector2(40, 48);
         }
     }
 

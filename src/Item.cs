@@ -59,8 +59,7 @@ public class Item : MonoBehaviour {
 	/// </summary>
 	public Vector2 spriteSize{
 		get{
-			Vector2 size = new Vector2(96, 96);
-			return size;
+			return new Vector2(96, 96);
 		}
 	}
 

@@ -100,8 +100,7 @@ public class Man : MonoBehaviour {
 
 	public Vector2 spriteSize{
 		get{
-			Vector2 size = new Vector2(70, 140);
-			return size;
+			return new Vector2(70, 140);
 		}
 	}
 

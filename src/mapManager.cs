@@ -1758,8 +1758,7 @@ public class mapManager : MonoBehaviour
     public float ScrollMoveValue_Get(float p_fScrollSpeed)
     {
         // Speed in units times the unit scroll step, less a fixed 20.
-        float a = def.c_fOneScrollSpeed * p_fScrollSpeed - 20f;
-        return a;
+        return def.c_fOneScrollSpeed * p_fScrollSpeed - 20f;
     }
 
     void Start ()
