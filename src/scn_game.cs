@@ -1224,13 +1224,13 @@ private		int						a_nZoneNum = 0;
 		GeneralData		a_GeneralData	= p_Sender.GetComponent<GeneralData>();
 
 		// A sender without GeneralData gives -1, which matches no case, so the press is ignored.
-		int				a_eButtonNo		= -1;
+		int				a_nButtonNo		= -1;
 
 		if ( a_GeneralData != null ) {
-			a_eButtonNo		= a_GeneralData.intValue;
+			a_nButtonNo		= a_GeneralData.intValue;
 		}
 
-		switch( (eButton)a_eButtonNo ) {
+		switch( (eButton)a_nButtonNo ) {
 			case eButton.Record:					//!< "遊んだ記録"ボタン
 				SoundHelper.instance.SePlay(SoundHelper.eNo.se_ok);
 
