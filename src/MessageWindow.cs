@@ -235,17 +235,17 @@ public class MessageWindow : MonoBehaviour
 		m_Message	= string.Empty;
 		m_Who	= string.Empty;
 
-		m_DummyButton		= ((GameObject) this.transform.FindChild( "DummyButton" ).gameObject);
+		m_DummyButton		= this.transform.FindChild( "DummyButton" ).gameObject;
 		m_ParentPanel		= this.GetComponent<UIPanel>();
 		// Depth must be stored before Start runs, since it is applied only here.
 		if( m_nDepth != int.MaxValue ) {
 			m_ParentPanel.depth	= m_nDepth;
 		}
-		m_Object			= ((GameObject) this.transform.FindChild( "Object" ).gameObject);
-		m_LabelWho			= ((GameObject) this.transform.FindChild( "Object/Who" ).gameObject).GetComponent<UILabel>();
-		m_LabelMessage		= ((GameObject) this.transform.FindChild( "Object/Message" ).gameObject).GetComponent<UILabel>();
-		m_SpWindow			= ((GameObject) this.transform.FindChild( "Object/Window" ).gameObject).GetComponent<UISprite>();
-		m_PageIcon			= ((GameObject) this.transform.FindChild( "Object/Page/Page" ).gameObject).GetComponent<UISprite>();
+		m_Object			= this.transform.FindChild( "Object" ).gameObject;
+		m_LabelWho			= this.transform.FindChild( "Object/Who" ).gameObject.GetComponent<UILabel>();
+		m_LabelMessage		= this.transform.FindChild( "Object/Message" ).gameObject.GetComponent<UILabel>();
+		m_SpWindow			= this.transform.FindChild( "Object/Window" ).gameObject.GetComponent<UISprite>();
+		m_PageIcon			= this.transform.FindChild( "Object/Page/Page" ).gameObject.GetComponent<UISprite>();
 		m_LabelWho.text		= m_Message;
 		m_LabelMessage.text	= m_Who;
 		m_LabelWho.enabled	= false;
