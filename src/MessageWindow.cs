@@ -598,7 +598,7 @@ public class MessageWindow : MonoBehaviour
 
 	IEnumerator		Process_Exec()
 	{
-		int	p_nPageNum = m_Pages.Count;
+		int	a_nPageNum = m_Pages.Count;
 		{	// pages
 			bool	a_bPageChanged = false;
 			foreach( ArrayList page in m_Pages ) {
@@ -610,7 +610,7 @@ public class MessageWindow : MonoBehaviour
 						StringBuilder	text = new StringBuilder();
 						m_bTouched = false;
 						for( int k = 0; k < page.Count; k++ ) {
-							float	m_LineTime = 0f;
+							float	a_fLineTime = 0f;
 							stLineInfo	line = (stLineInfo) page[k];
 							{
 								// 1文字ずつ
@@ -619,11 +619,11 @@ public class MessageWindow : MonoBehaviour
 								// Runs to text.Length inclusive, so commands placed after the last
 								// character still fire.
 								for( int i = 0; i <= line.text.Length; ) {
-									m_LineTime += Time.deltaTime;
+									a_fLineTime += Time.deltaTime;
 									// Number of characters that should be visible by now. Example:
 									// at 30 per second, 0.1 s of line time gives 3. Subtracting i
 									// leaves how many to add this frame.
-									int		n	= (int) ( m_LineTime / ( 1f / m_fMessageSpeed ) );
+									int		n	= (int) ( a_fLineTime / ( 1f / m_fMessageSpeed ) );
 									n = n - i;
 									for( int j = 0; ( j < n ) && ( i <= line.text.Length ); j++ ) {
 										// ウィンドウが表示されるまで待つ
