@@ -41,8 +41,8 @@ public class AutoScreenAlignment : MonoBehaviour {
         AutoScreenSize autoScreenSize = this.gameObject.GetComponentInParent<AutoScreenSize>();
         if( autoScreenSize != null )
         {
-            UIWidget audoScreenSize = GetComponentInParent<UIWidget>();
-            UIRoot root = audoScreenSize.root;
+            UIWidget widget = GetComponentInParent<UIWidget>();
+            UIRoot root = widget.root;
             if( root != null )
             {
                 float aspect = (float)Screen.width / (float)Screen.height;
