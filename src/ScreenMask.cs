@@ -57,7 +57,7 @@ public class ScreenMask : MonoBehaviour
 			
 			// 640x1136 is the layout's safe area; anything wider gets side bars covering the
 			// excess.
-			if ( virtualSizeX > 640 ) 
+			if ( virtualSizeX > def.c_ScreenSize.x ) 
 			{
 				leftSprite.leftAnchor.target = widget.transform;
 				leftSprite.rightAnchor.target = widget.transform;
@@ -74,17 +74,17 @@ public class ScreenMask : MonoBehaviour
 	
 				// Each bar covers half the excess plus 2 units of overlap. Width 800 gives 160
 				// extra, so 79 or 80 units on each side, plus 2.
-				leftSprite.leftAnchor.absolute = -(int)((virtualSizeX - 640.0f - 1) / 2) - 2;
+				leftSprite.leftAnchor.absolute = -(int)((virtualSizeX - def.c_ScreenSize.x - 1) / 2) - 2;
 				leftSprite.rightAnchor.absolute = 2;
 				rightSprite.leftAnchor.absolute = -2;
-				rightSprite.rightAnchor.absolute = (int)((virtualSizeX - 640.0f) / 2) + 2;
+				rightSprite.rightAnchor.absolute = (int)((virtualSizeX - def.c_ScreenSize.x) / 2) + 2;
 			} else {
 				leftSprite.enabled = false;
 				rightSprite.enabled = false;
 			}
 
 			// The same rule applies vertically: height above 1136 shows top and bottom bars.
-			if ( virtualSizeY > 1136 ) 
+			if ( virtualSizeY > def.c_ScreenSize.y ) 
 			{
 				topSprite.leftAnchor.target = widget.transform;
 				topSprite.rightAnchor.target = widget.transform;
@@ -96,9 +96,9 @@ public class ScreenMask : MonoBehaviour
 				bottomSprite.bottomAnchor.target = widget.transform;
 				bottomSprite.topAnchor.target = widget.transform;
 				
-				topSprite.topAnchor.absolute = (int)((virtualSizeY - 1136.0f)/2) + 2;
+				topSprite.topAnchor.absolute = (int)((virtualSizeY - def.c_ScreenSize.y)/2) + 2;
 				topSprite.bottomAnchor.absolute = -2;
-				bottomSprite.bottomAnchor.absolute = -(int)((virtualSizeY - 1136.0f)/2) - 2;
+				bottomSprite.bottomAnchor.absolute = -(int)((virtualSizeY - def.c_ScreenSize.y)/2) - 2;
 				bottomSprite.topAnchor.absolute = 2;
 				topSprite.enabled = true;
 				bottomSprite.enabled = true;
