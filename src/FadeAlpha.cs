@@ -134,8 +134,7 @@ public class FadeAlpha : MonoBehaviour {
 
 				// Only direct children are changed; grandchildren keep their order.
 				if( target.GetComponent<SpriteRenderer>() != null ) {
-					GameObject temp2 = target.GetComponent<SpriteRenderer>().gameObject;
-					SpriteRenderer sr = temp2.GetComponent<SpriteRenderer>();
+					SpriteRenderer sr = target.GetComponent<SpriteRenderer>();
 					sr.sortingOrder = sr.sortingOrder + 32;
 				}
 			}
@@ -193,11 +192,9 @@ public class FadeAlpha : MonoBehaviour {
 				GameObject target = temp.transform.GetChild(j).gameObject;
 
 				if( target.GetComponent<SpriteRenderer>() != null ) {
-					GameObject temp2 = target.GetComponent<SpriteRenderer>().gameObject;
+					iTween.ColorTo(target, iTween.Hash("alpha", 0.0f, "islocal", true, "easetype", iTween.EaseType.linear, "time", m_fFadeInTime));
 
-					iTween.ColorTo(temp2.gameObject, iTween.Hash("alpha", 0.0f, "islocal", true, "easetype", iTween.EaseType.linear, "time", m_fFadeInTime));
-
-					SpriteRenderer sr = temp2.GetComponent<SpriteRenderer>();
+					SpriteRenderer sr = target.GetComponent<SpriteRenderer>();
 					sr.sortingOrder = sr.sortingOrder + 32;
 				}
 			}
