@@ -126,11 +126,11 @@ public class FadeAlpha : MonoBehaviour {
 
 		nLoopMax = a_Path.Length;
 		for(int i = 0; i < nLoopMax; i++ ) {
-			GameObject temp = transform.Find(a_Path[i]).gameObject;
-			int nChildMax = temp.transform.childCount;
+			GameObject parent = transform.Find(a_Path[i]).gameObject;
+			int nChildMax = parent.transform.childCount;
 
 			for(int j = 0; j < nChildMax; j++ ) {
-				GameObject target = temp.transform.GetChild(j).gameObject;
+				GameObject target = parent.transform.GetChild(j).gameObject;
 
 				// Only direct children are changed; grandchildren keep their order.
 				if( target.GetComponent<SpriteRenderer>() != null ) {
@@ -185,11 +185,11 @@ public class FadeAlpha : MonoBehaviour {
 
 		nLoopMax = a_Path.Length;
 		for(int i = 0; i < nLoopMax; i++ ) {
-			GameObject temp = transform.Find(a_Path[i]).gameObject;
-			int nChildMax = temp.transform.childCount;
+			GameObject parent = transform.Find(a_Path[i]).gameObject;
+			int nChildMax = parent.transform.childCount;
 
 			for(int j = 0; j < nChildMax; j++ ) {
-				GameObject target = temp.transform.GetChild(j).gameObject;
+				GameObject target = parent.transform.GetChild(j).gameObject;
 
 				if( target.GetComponent<SpriteRenderer>() != null ) {
 					iTween.ColorTo(target, iTween.Hash("alpha", 0.0f, "islocal", true, "easetype", iTween.EaseType.linear, "time", m_fFadeInTime));
