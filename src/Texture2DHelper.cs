@@ -16,8 +16,7 @@ public class Texture2DHelper : MonoBehaviour
 		ResourceManager.PngTextureLoadFromStreamingAssetsAsync(p_PngFileNameOfStreamingAssets,p_nTag,delegate(Texture2D p_Texture2,int p_nTag2) {
 				// Wraps the caller's callback so that a null delegate is skipped instead of
 				// throwing.
-				var delDelegate = del;
-				if (delDelegate != null)
+				if (del != null)
 					del(p_Texture2, p_nTag2);
 			});
 	}
