@@ -22,11 +22,11 @@ public class GoogleAdsManager : MonoBehaviour
         {
             int l_nCount = 0;
 
-            foreach (var tag in adsInfo)
+            foreach (var info in adsInfo)
             {
                 string l_strTag = "Android";
 
-                if (tag.device == l_strTag)
+                if (info.device == l_strTag)
                 {
                     break;
                 }
