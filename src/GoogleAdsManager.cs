@@ -34,9 +34,7 @@ public class GoogleAdsManager : MonoBehaviour
                 l_nCount++;
             }
 
-            AdsInfo l_AdsInfo = adsInfo[l_nCount];
-
-            return l_AdsInfo;
+            return adsInfo[l_nCount];
         }
     }
 
@@ -100,7 +98,7 @@ public class GoogleAdsManager : MonoBehaviour
     /// </summary>
     public AdRequest createAdRequest()
     {
-        AdRequest l_Req = new AdRequest.Builder()
+        return new AdRequest.Builder()
             .AddTestDevice(AdRequest.TestDeviceSimulator)
             .AddTestDevice("DeviceID")
             .AddKeyword("game")
@@ -109,8 +107,6 @@ public class GoogleAdsManager : MonoBehaviour
             .TagForChildDirectedTreatment(false)
             .AddExtra("color_bg", "9B30FF")
             .Build();
-
-        return l_Req;
     }
 
     /// <summary>
