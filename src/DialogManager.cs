@@ -579,8 +579,7 @@ public class DialogManager : MonoBehaviour
 
 
     /// <summary>
-    /// These names appear to be NGUI message targets, since nothing here calls them. Each reports
-    /// its button, then closes; a press while the dialog opens or closes is ignored.
+    /// Each reports its button, then closes; a press while the dialog opens or closes is ignored.
     /// </summary>
     private void onOKButtonDidPush()
     {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Empty component; nothing in the shown scripts reads it.
+/// Empty component; nothing in the scripts reads it.
 /// </summary>
 public class GoogleMobileAdsDemoScript : MonoBehaviour {
 

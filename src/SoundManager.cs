@@ -16,7 +16,7 @@ public class SoundManager : MonoBehaviour
 	Dictionary<int,AudioClip> m_Clips; 
 	AudioSource[] m_Tracks;
 	/// <summary>
-	/// A single volume is used for every track; nothing shown changes it after start.
+	/// A single volume is used for every track; nothing changes it after start.
 	/// </summary>
 	float m_Volume = c_DefaultVolume;
 	// BgmStop のフェード。BgmPlay で止める
