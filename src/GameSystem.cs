@@ -31,7 +31,7 @@ public class GameSystem : def {
 
 	struct stSceneLoadQue {
 		public defSystem.Scene				m_SceneNo;
-		public OnSceneAdditiveComplete		m_OnSceneAdditiveComple;
+		public OnSceneAdditiveComplete		m_OnSceneAdditiveComplete;
 	}
 
 	static List<stSceneLoadQue> m_SceneAdditiveQue;
@@ -138,9 +138,9 @@ public class GameSystem : def {
 						lock (m_SceneAdditiveQue) {
 							m_SceneAdditiveQue.RemoveAt(0);
 						}
-						if (que.m_OnSceneAdditiveComple != null) {
+						if (que.m_OnSceneAdditiveComplete != null) {
 							// The callback gets the number of scenes still queued, 0 for the last.
-							que.m_OnSceneAdditiveComple( m_SceneAdditiveQue.Count );
+							que.m_OnSceneAdditiveComplete( m_SceneAdditiveQue.Count );
 						}
 						m_bAdditiveSceneLoading = false;
 
@@ -278,7 +278,7 @@ public class GameSystem : def {
 		lock (m_SceneAdditiveQue) {
 			stSceneLoadQue que;
             que.m_SceneNo = sceneNo;
-			que.m_OnSceneAdditiveComple = onComplete;
+			que.m_OnSceneAdditiveComplete = onComplete;
 			// Only queued here; Update starts the load once no main load is running.
 			m_SceneAdditiveQue.Add( que );
 			// A SceneLoad_Exec still waiting also waits for this load.
