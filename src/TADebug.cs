@@ -68,9 +68,9 @@ public class TADebug : MonoBehaviour
 		// The labels are rebuilt in dictionary order. OnGUI relies on that order to map the
 		// toolbar index back to an entry.
 		selectLabel = new string[s_ToolbarInfo.Count];
-		foreach(stDrawInfo i in s_ToolbarInfo.Values)
+		foreach(stDrawInfo entry in s_ToolbarInfo.Values)
 		{
-			selectLabel[idx++] = i.m_Label;
+			selectLabel[idx++] = entry.m_Label;
 		}
 		return WinID;
 	}
@@ -84,9 +84,9 @@ public class TADebug : MonoBehaviour
 		s_ToolbarInfo.Remove(p_Del);
 		int idx = 0;
 		selectLabel = new string[s_ToolbarInfo.Count];
-		foreach(stDrawInfo i in s_ToolbarInfo.Values)
+		foreach(stDrawInfo entry in s_ToolbarInfo.Values)
 		{
-			selectLabel[idx++] = i.m_Label;
+			selectLabel[idx++] = entry.m_Label;
 		}
 	}
 	
