@@ -21,28 +21,28 @@ public class LoadTextureAsync : MonoBehaviour {
     public static LoadTextureAsync Create (string p_FileNameWithoutExt, int p_nTag, OnTextureLoaded p_Delegate, AssetBundle p_Bundle = null) {
 
         var go = new GameObject ("LoadTextureAsync");
-        var L = go.AddComponent<LoadTextureAsync> ();
-        if (L == null) {
+        var loader = go.AddComponent<LoadTextureAsync> ();
+        if (loader == null) {
             Debug.LogError ("LoadTextureAsync Error " + p_FileNameWithoutExt);
             return null;
         }
-        L.fileName = p_FileNameWithoutExt;
-        L.callback = p_Delegate;
-        L.atag = p_nTag;
-        L.bundle = p_Bundle;
-        return L;
+        loader.fileName = p_FileNameWithoutExt;
+        loader.callback = p_Delegate;
+        loader.atag = p_nTag;
+        loader.bundle = p_Bundle;
+        return loader;
     }
 
     IEnumerator Start () {
         if(bundle != null) {
             // With a bundle, the file name is used as the asset name inside it, not as a path.
-            var RQ = bundle.LoadAssetAsync (fileName, typeof (Texture2D));
-            yield return RQ;
+            var request = bundle.LoadAssetAsync (fileName, typeof (Texture2D));
+            yield return request;
 
             if (callback != null) {
                 // The cast yields null if the asset was not found, and the callback still receives
                 // it.
-                Texture2D tex2d = (Texture2D)RQ.asset;
+                Texture2D tex2d = (Texture2D)request.asset;
                 callback.Invoke (tex2d, atag);
             }
 
