@@ -101,11 +101,11 @@ public class AdfurikunManager : MonoBehaviour {
 	{
 		// The message layout is [0] status, [1] name, [2] error. Other types throw
 		// InvalidCastException.
-		AdfurikunMovieInterstitialUtility.ADF_MovieStatus	p	= (AdfurikunMovieInterstitialUtility.ADF_MovieStatus)vars[0];
+		AdfurikunMovieInterstitialUtility.ADF_MovieStatus	status	= (AdfurikunMovieInterstitialUtility.ADF_MovieStatus)vars[0];
 		string name	= (string)vars[1];
 		string err	= (string)vars[2];
 
-		switch(p){
+		switch(status){
 		case AdfurikunMovieInterstitialUtility.ADF_MovieStatus.NotPrepared:
 			if (null != notPreparedCallback)
 			{
@@ -155,6 +155,6 @@ public class AdfurikunManager : MonoBehaviour {
 			Screen.autorotateToLandscapeRight = false;
 			Screen.autorotateToPortraitUpsideDown = false;
 			break;
-		} // switch(p)
+		} // switch(status)
 	}
 }
