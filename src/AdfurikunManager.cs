@@ -8,9 +8,7 @@ using UnityEngine;
 public class AdfurikunManager : MonoBehaviour {
 
 	[NonSerialized]
-	public	AdfurikunMovieInterstitialUtility	util
-	
-	;
+	public	AdfurikunMovieInterstitialUtility	util;
 
     public delegate void notPreparedDelegate();
     public notPreparedDelegate                      notPreparedCallback;        // 「準備」に失敗したときのコールバック
