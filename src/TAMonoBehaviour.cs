@@ -33,9 +33,9 @@ public class TAMonoBehaviour : MonoBehaviour
 		}
     }
 
-	public static void Pause(eGroup p_nProcessGroup)
+	public static void Pause(eGroup p_ProcessGroup)
 	{
-        Pause((int)p_nProcessGroup);
+        Pause((int)p_ProcessGroup);
 	}
 
     public static void Pause(int p_nProcessGroup)
@@ -52,9 +52,9 @@ public class TAMonoBehaviour : MonoBehaviour
 		}	
 	}
 
-	public static void Continue(eGroup  p_nProcessGroup)
+	public static void Continue(eGroup  p_ProcessGroup)
 	{
-        Continue((int)p_nProcessGroup);
+        Continue((int)p_ProcessGroup);
 	}
 
     public static void Continue(int p_nProcessGroup)
