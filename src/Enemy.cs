@@ -27,7 +27,7 @@ public class Enemy : MonoBehaviour
     /// <summary>
     /// Extra vertical swing added to the body Y tween in each half of the swing.
     /// </summary>
-    public float a_fAnim_Y = 15;
+    public float m_fAnim_Y = 15;
 
     public enum eHand
     {
@@ -788,7 +788,7 @@ public class Enemy : MonoBehaviour
                 m_AnimationList[Enemy_Pos_X].Set_Pos(0, transform.localPosition, a_Dist + 60, 0, 0, a_fTime);
                 m_AnimationList[Enemy_Pos_X].fValue = 0.0f;
 
-                m_AnimationList[Enemy_Pos_Y].Set_Pos(0, transform.localPosition, 0, a_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fFrontMargin, 0, a_fTime);
+                m_AnimationList[Enemy_Pos_Y].Set_Pos(0, transform.localPosition, 0, m_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fFrontMargin, 0, a_fTime);
                 m_AnimationList[Enemy_Pos_Y].fValue = 0.0f;
 
                 GameObject a_Dummy = new GameObject();
@@ -813,7 +813,7 @@ public class Enemy : MonoBehaviour
                 // The back-swing end point is 60 behind the front bar's X and raised by the back
                 // margin, for the arm angle used in the back half of the swing.
                 CSTransform.SetPos_X(a_Dummy.transform, transform.localPosition.x + a_Dist - 60, true);
-                CSTransform.SetPos_Y(a_Dummy.transform, transform.localPosition.y + a_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fBackMargin, true);
+                CSTransform.SetPos_Y(a_Dummy.transform, transform.localPosition.y + m_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fBackMargin, true);
 
                 // Bar線を考慮
                 CSTransform.AddPos_Y(m_BackBar_Target.transform, -10f, true);
@@ -871,7 +871,7 @@ public class Enemy : MonoBehaviour
                 {
                     if (m_AnimationList[Enemy_Pos_Y].nAnimPtn == 0)
                     {
-                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 1, transform.localPosition, 0, -a_fAnim_Y - m_AnimationList[Enemy_Pos_Y].fFrontMargin, 0, 0.5f );
+                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 1, transform.localPosition, 0, -m_fAnim_Y - m_AnimationList[Enemy_Pos_Y].fFrontMargin, 0, 0.5f );
                         m_AnimationList[Enemy_Pos_Y].fValue = 0.0f;
                     }
                 }
@@ -879,7 +879,7 @@ public class Enemy : MonoBehaviour
                 {
                     if (m_AnimationList[Enemy_Pos_Y].nAnimPtn == 1)
                     {
-                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 2, transform.localPosition, 0, a_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fBackMargin, 0, 0.5f );
+                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 2, transform.localPosition, 0, m_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fBackMargin, 0, 0.5f );
                         m_AnimationList[Enemy_Pos_Y].fValue = 0.0f;
                     }
                 }
@@ -941,7 +941,7 @@ public class Enemy : MonoBehaviour
                 {
                     if (m_AnimationList[Enemy_Pos_Y].nAnimPtn == 2)
                     {
-                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 3, transform.localPosition, 0, -a_fAnim_Y - m_AnimationList[Enemy_Pos_Y].fBackMargin, 0, 0.5f );
+                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 3, transform.localPosition, 0, -m_fAnim_Y - m_AnimationList[Enemy_Pos_Y].fBackMargin, 0, 0.5f );
                         m_AnimationList[Enemy_Pos_Y].fValue = 0.0f;
                     }
                 }
@@ -949,7 +949,7 @@ public class Enemy : MonoBehaviour
                 {
                     if (m_AnimationList[Enemy_Pos_Y].nAnimPtn == 3)
                     {
-                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 4, transform.localPosition, 0, a_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fFrontMargin, 0, 0.5f );
+                        m_AnimationList[Enemy_Pos_Y].Set_Pos( 4, transform.localPosition, 0, m_fAnim_Y + m_AnimationList[Enemy_Pos_Y].fFrontMargin, 0, 0.5f );
                         m_AnimationList[Enemy_Pos_Y].fValue = 0.0f;
                     }
                 }

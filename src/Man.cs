@@ -252,8 +252,8 @@ public class Man : MonoBehaviour {
 		m_bOnDestroy = true;
 	}
 
-	float a_fTime;
-	int a_nSpNum;
+	float m_fTime;
+	int m_nSpNum;
 	/// <summary>
 	/// Stopped walkers cycle frames 6 and 7 each second; moving walkers cycle frames 1 to 5, faster
 	/// or slower according to their move pattern.
@@ -290,14 +290,14 @@ public class Man : MonoBehaviour {
 
 		if(!bAnimate){return;}
 		
-		a_fTime += Time.deltaTime;
-		if(a_fTime >= translatePeriod){
-			a_nSpNum ++;
+		m_fTime += Time.deltaTime;
+		if(m_fTime >= translatePeriod){
+			m_nSpNum ++;
 			// The frame counter is shared between both lists, so it is wrapped against the current
 			// list's length before use.
-			a_nSpNum %= spriteNoList.Count;
-			a_fTime = 0.0f;
-			sprite.spriteName = string.Format("walker{0}", spriteNoList[a_nSpNum]);
+			m_nSpNum %= spriteNoList.Count;
+			m_fTime = 0.0f;
+			sprite.spriteName = string.Format("walker{0}", spriteNoList[m_nSpNum]);
 		}
 	}
 

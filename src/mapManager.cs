@@ -50,9 +50,9 @@ public class mapManager : MonoBehaviour
     public float m_fAddTo_Y;                // 縦の加算量
     public bool m_bCheckPoint;              //チェックポイント通過フラグ
     
-    int  a_nConSto   = 99999;
+    int  m_nConSto   = 99999;
 
-    BarData a_FrontBar  = new BarData();
+    BarData m_FrontBar  = new BarData();
 
     public int nZoneNum         //ゾーンの番号
     {
@@ -111,10 +111,10 @@ public class mapManager : MonoBehaviour
                 m_nMile = m_nBarCount_All * 10;
             }
 
-            // a_nConSto caps the returned distance; with its starting value of 99999 the cap only
+            // m_nConSto caps the returned distance; with its starting value of 99999 the cap only
             // matters for very long runs.
-            if (a_nConSto < m_nMile) {
-                m_nMile = a_nConSto;
+            if (m_nConSto < m_nMile) {
+                m_nMile = m_nConSto;
             }
 
             return m_nMile;
@@ -768,10 +768,10 @@ public class mapManager : MonoBehaviour
 
                 // 任意の足場と位置を合わせる場合に機能する
                 if (j - 1 >= 0) {
-                    bar.fFrontBarMargin = MarginData_Get(bar, a_FrontBar);
+                    bar.fFrontBarMargin = MarginData_Get(bar, m_FrontBar);
                 }
                 else if (j == 0)  {
-                    bar.fFrontBarMargin = MarginData_Get(bar, a_FrontBar);
+                    bar.fFrontBarMargin = MarginData_Get(bar, m_FrontBar);
                 }
                 barList.Add(bar);
 
@@ -779,7 +779,7 @@ public class mapManager : MonoBehaviour
                 m_nCreateCount++;
                 m_nCreateCount_ForPos++;
 
-                a_FrontBar = bar;
+                m_FrontBar = bar;
 
             }
 

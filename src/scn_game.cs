@@ -80,8 +80,8 @@ public GameObject prefDialogCustom;
 	public	static bool					s_bGameOver;					//!< ゲームオーバーか
 	private	mapManager				m_MapMan;						//!< ゲーム
 	private	bool					m_bInitialized_MapMan = false;	//!< ゲームに入ったら
-private		int						a_nZoneNum = 0;
-	private		string					a_ZoneNum = "0";
+private		int						m_nZoneNum = 0;
+	private		string					m_ZoneNum = "0";
 
 	public	static	GameObject				wnd_Result;						//!< リザルトウィンドウ
 	public	GameObject				wnd_Ranking;					//!< リザルトウィンドウ
@@ -212,15 +212,15 @@ private		int						a_nZoneNum = 0;
 		// Runs only once per scene. Later restarts go through Retry or Continue, which call
 		// PlayGameReady themselves.
 		if ( !m_bInitialized_MapMan ) {
-			if ( !string.IsNullOrEmpty( a_ZoneNum ) ) {
+			if ( !string.IsNullOrEmpty( m_ZoneNum ) ) {
 				if ( m_MapMan == null ) {
 					m_MapMan = mapManager.instance;
 				}
-				StartCoroutine( m_MapMan.PlayGameReady( a_nZoneNum, false, scrollView ) );
+				StartCoroutine( m_MapMan.PlayGameReady( m_nZoneNum, false, scrollView ) );
 				// The zone field is cleared after use, so the next build starts from zone 0 unless
 				// the zone field or Continue sets it again.
-				a_ZoneNum = string.Empty;
-				a_nZoneNum = 0;
+				m_ZoneNum = string.Empty;
+				m_nZoneNum = 0;
 
 				m_bInitialized_MapMan = true;
 				def.c_bDebugScroll = false;
@@ -303,11 +303,11 @@ private		int						a_nZoneNum = 0;
 		s_nRetryCount ++;
 
 		// Waits for the stage to be fully built before zone name, markers and input are restored.
-		// a_nZoneNum is still the value set before retry.
-		yield return StartCoroutine(m_MapMan.PlayGameReady(a_nZoneNum, false, null));
+		// m_nZoneNum is still the value set before retry.
+		yield return StartCoroutine(m_MapMan.PlayGameReady(m_nZoneNum, false, null));
 
-		a_ZoneNum = string.Empty;
-		a_nZoneNum = 0;
+		m_ZoneNum = string.Empty;
+		m_nZoneNum = 0;
 
 		ZoneName_Update();
 		Marker_Update();
@@ -331,7 +331,7 @@ private		int						a_nZoneNum = 0;
 	{
 		// A continue restarts in the zone the player reached, not zone 0. The later ZoneDataLoad,
 		// BGM and background reset all index by this value.
-		a_nZoneNum = m_MapMan.nZoneNum;			// 現在のゾーンでコンテニューしたいから
+		m_nZoneNum = m_MapMan.nZoneNum;			// 現在のゾーンでコンテニューしたいから
 
 		m_MapMan.bContinue = true;
 
@@ -391,7 +391,7 @@ private		int						a_nZoneNum = 0;
 			m_MapMan.m_ZoneList			= new List<zoneData>();
 
 			// The list gets one empty zoneData slot per zone (def.c_nAllZoneNum), so
-			// m_ZoneList[a_nZoneNum] can be indexed once the zone data is loaded.
+			// m_ZoneList[m_nZoneNum] can be indexed once the zone data is loaded.
 			for ( int i = 0 ; i < def.c_nAllZoneNum ; i++ ) {
 				m_MapMan.m_ZoneList.Add( new zoneData() );
 			}
@@ -483,17 +483,17 @@ private		int						a_nZoneNum = 0;
 
 		// ゲームモードとして開始
 		if ( def.isEndlessJourney || def.isRanking ) {
-			yield return	StartCoroutine(m_MapMan.ZoneDataLoad(a_nZoneNum, mapManager.s_nRound, 2));
+			yield return	StartCoroutine(m_MapMan.ZoneDataLoad(m_nZoneNum, mapManager.s_nRound, 2));
 			yield return	StartCoroutine(m_MapMan.BarCreate_Wait());
 			// ゾーン作成
 			m_MapMan.ScreenRoot_Set();
 			yield return	StartCoroutine( m_MapMan.BGCreate_Wait() );		//!< 背景作成待ち
 
 			//背景位置が飛んでいるのでリセット.
-			m_MapMan.m_ZoneList[a_nZoneNum].BgData.ScrollSet( 0f, -353f );
+			m_MapMan.m_ZoneList[m_nZoneNum].BgData.ScrollSet( 0f, -353f );
 			float	a_fScrollSpeed = m_MapMan.GetZoneData( m_MapMan.nZoneNum ).fScrollSpeed;
 			m_MapMan.scrollMove_X = m_MapMan.ScrollMoveValue_Get( a_fScrollSpeed );
-			m_MapMan.m_ZoneList[a_nZoneNum].BgData.panel.enabled = true;
+			m_MapMan.m_ZoneList[m_nZoneNum].BgData.panel.enabled = true;
 		}
 
 		//!< 霧いたら消しちゃう
@@ -552,7 +552,7 @@ private		int						a_nZoneNum = 0;
 
 		// BGM is looked up by game mode and then by zone, so the table needs an entry for every
 		// zone in every mode.
-		SoundHelper.instance.BgmPlay( m_MapMan.m_BGMTable[def.c_nGameMode][a_nZoneNum] );
+		SoundHelper.instance.BgmPlay( m_MapMan.m_BGMTable[def.c_nGameMode][m_nZoneNum] );
 
 		if (def.isBurarinpic){
 			// サウンド鳴らせちゃう・・
@@ -731,26 +731,26 @@ private		int						a_nZoneNum = 0;
 
 		GUILayout.BeginHorizontal();
 		GUILayout.Label("Zone");
-		// The field accepts at most two characters. a_nZoneNum keeps its last parsed value while
+		// The field accepts at most two characters. m_nZoneNum keeps its last parsed value while
 		// the field is empty.
-		a_ZoneNum = GUILayout.TextField( a_ZoneNum, 2 );
-		if ( !string.IsNullOrEmpty( a_ZoneNum ) ) {
-			a_nZoneNum = int.Parse( a_ZoneNum );
+		m_ZoneNum = GUILayout.TextField( m_ZoneNum, 2 );
+		if ( !string.IsNullOrEmpty( m_ZoneNum ) ) {
+			m_nZoneNum = int.Parse( m_ZoneNum );
 		}
 		GUILayout.EndHorizontal();
 
 		GUILayout.BeginHorizontal();
 		if ( GUILayout.Button("Create") ) {
-			if ( !m_bInitialized_MapMan && !string.IsNullOrEmpty( a_ZoneNum ) ) {
+			if ( !m_bInitialized_MapMan && !string.IsNullOrEmpty( m_ZoneNum ) ) {
 				// Only Create stores the chosen zone as def.c_nHomeTown. All Create passes true to
 				// build every zone.
-				def.c_nHomeTown = a_nZoneNum;
+				def.c_nHomeTown = m_nZoneNum;
 				if ( m_MapMan == null ) {
 					m_MapMan = mapManager.instance;
 				}
-				StartCoroutine( m_MapMan.PlayGameReady( a_nZoneNum, false, null ) );
-				a_ZoneNum = string.Empty;
-				a_nZoneNum = 0;
+				StartCoroutine( m_MapMan.PlayGameReady( m_nZoneNum, false, null ) );
+				m_ZoneNum = string.Empty;
+				m_nZoneNum = 0;
 
 				m_bInitialized_MapMan = true;
 				def.c_bDebugScroll = false;
@@ -758,10 +758,10 @@ private		int						a_nZoneNum = 0;
 		}
 
 		if ( GUILayout.Button("All Create") ) {
-			if ( !m_bInitialized_MapMan && !string.IsNullOrEmpty( a_ZoneNum ) ) {
-				StartCoroutine( m_MapMan.PlayGameReady( a_nZoneNum, true, null ) );
-				a_ZoneNum = string.Empty;
-				a_nZoneNum = 0;
+			if ( !m_bInitialized_MapMan && !string.IsNullOrEmpty( m_ZoneNum ) ) {
+				StartCoroutine( m_MapMan.PlayGameReady( m_nZoneNum, true, null ) );
+				m_ZoneNum = string.Empty;
+				m_nZoneNum = 0;
 
 				m_bInitialized_MapMan = true;
 				def.c_bDebugScroll = false;
