@@ -57,14 +57,13 @@ public class LifeGage : MonoBehaviour {
 	/// in its starting state.
 	/// </summary>
 	public IEnumerator PowerZero_Anim(){
-		bool flag = true;
 		int count = 0;
 		float timer = 0.0f;
 		while(count <= 15){
 			timer += Time.deltaTime;
 			if(timer >= 0.3f){
 				bool bShow = barbase.gameObject.activeSelf;
-				bShow ^= flag;
+				bShow ^= true;
 				barbase.gameObject.SetActive(bShow);
 				timer = 0.0f;
 				count ++;
