@@ -204,7 +204,7 @@ public class Result : MonoBehaviour
             
 
         // ゲーム画面を読み込み直す
-        UnityEngine.SceneManagement.SceneManager.LoadScene("scn_game");
+        UnityEngine.SceneManagement.SceneManager.LoadScene(def.c_SceneName_Game);
     }
 
     // ボタンが押された時に通知を受け取る

@@ -891,7 +891,7 @@ private		int						m_nZoneNum = 0;
 		scn_title.s_bBackGame	= true;
 		s_bContinued			= false;
 
-		SceneManager.LoadScene("scn_title");
+		SceneManager.LoadScene(def.c_SceneName_Title);
 	}
 
 	//---------------------------------------------------------------------------
