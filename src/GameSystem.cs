@@ -185,10 +185,10 @@ public class GameSystem : def {
 
 	//---------------------------------------------------------
 	public static void SceneLoad(defSystem.Scene sceneNo, OnSceneLoadComplete onComplete) {
-		s_Instance.SceneLoad_Exec0( sceneNo, onComplete );
+		s_Instance.SceneLoad_Start( sceneNo, onComplete );
 	}
 
-	public void SceneLoad_Exec0(defSystem.Scene sceneNo, OnSceneLoadComplete onComplete) {
+	public void SceneLoad_Start(defSystem.Scene sceneNo, OnSceneLoadComplete onComplete) {
 		StartCoroutine(s_Instance.SceneLoad_Exec(sceneNo, onComplete) );
 	}
 
