@@ -1733,9 +1733,8 @@ public class mapManager : MonoBehaviour
             p_nZoneNum = BPZoneNum_Get( p_nZoneNum);
         }
 
-        int d = p_nZoneNum;
         // Zones 6 and 8 get light fog, zone 10 normal fog, after this mode's zone remapping.
-        if (d == 6 || d == 8) {
+        if (p_nZoneNum == 6 || p_nZoneNum == 8) {
             m_Mist = ResourceManager.PrefabLoadAndInstantiate(defSystem.c_PrefabPath + "Mist", ResourceManager.eGroup.EXTERNAL, Vector3.zero).GetComponent<Mist>();
             m_Mist.transform.parent = scn_game.gameRoot.transform;
             CSTransform.SetPos_X(m_Mist.transform, -(def.c_ScreenSize.x + m_fAddWidth) / 2f);
@@ -1743,7 +1742,7 @@ public class mapManager : MonoBehaviour
             m_Mist.Init(Mist.eDepth.Light);
         }
 
-        if (d == 10) {
+        if (p_nZoneNum == 10) {
             m_Mist = ResourceManager.PrefabLoadAndInstantiate(defSystem.c_PrefabPath + "Mist", ResourceManager.eGroup.EXTERNAL, Vector3.zero).GetComponent<Mist>();
             m_Mist.transform.parent = scn_game.gameRoot.transform;
             CSTransform.SetPos_X(m_Mist.transform, -(def.c_ScreenSize.x + m_fAddWidth) / 2f);
