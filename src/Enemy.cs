@@ -700,13 +700,12 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public float ArmScale_Get(Vector3 p_Pos, BarData p_Target)
     {
-        float a_fDefaultSize = s_fArmDefaultSize;
         int a_nNumber = p_Target.GetComponent<BarData>().nNumber_Zone % m_MapMan.m_ZoneList[p_Target.nZoneNum].nBarNum;
         if ( Bar_Get( a_nNumber ) == null ){
             return 0;
         }
         float a_fDistance = Vector3.Distance( p_Pos, Bar_Get( a_nNumber ).transform.localPosition );
-        float a_fDefaultScale = a_fDistance / a_fDefaultSize;
+        float a_fDefaultScale = a_fDistance / s_fArmDefaultSize;
 
         return a_fDefaultScale;
     }
